@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Windows.Controls;
+
+using ns_tools;
+using ns_wpf_ex;
+
+namespace ns_wt20
+{
+	public class frm_betrp<T,C> : ns_wt20.frm_betrp, ti_transfer_data<List<T>> where T:ti_ini_dict<C>,new()
+	{
+		#region ti_transfer_data<List<T>>
+		public C context;
+		
+		public void get_data(ref List<T> data) {
+			List<T> list=new List<T>();
+			
+			foreach (object item in lbx_betrp.Items) {
+				list.Add((T)((ListBoxItem)item).Tag);
+			}
+			
+			data=list;
+		}
+		
+		public void set_data(List<T> data) {
+			lbx_betrp.Items.Clear();
+			
+			foreach (T d in data) {
+				lbx_betrp.Items.Add(new ListBoxItem(){Content=d.ToString(),Tag=ts_tools.clone<T,C>(d,context)});
+			}
+		}
+		#endregion
+	}
+}
