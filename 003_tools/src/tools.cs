@@ -19,7 +19,6 @@ namespace   ns_tools {
 public static partial class ts_tools {
 
 public const string rcs_info_json = "$URL: https://svn-host.example:3793/svn/belredex_cs/HWT/trunk/tools/bits.cs $$Revision: 1710 $$Date: 2018-08-15 13:08:39 +0200 (Mi, 15 Aug 2018) $$Author: user_a $$Id: math.cs 1710 2018-08-15 11:08:39Z user_a $" ;
-public static readonly CultureInfo culture_german2 ;
 public const string rcs_info_bits = "$URL: https://svn-host.example:3793/svn/belredex_cs/HWT/trunk/tools/bits.cs $$Revision: 1710 $$Date: 2018-08-15 13:08:39 +0200 (Mi, 15 Aug 2018) $$Author: user_a $$Id: math.cs 1710 2018-08-15 11:08:39Z user_a $" ;
 public const string rcs_info_containers = "$URL: https://192.168.44.21:3793/svn/belredex_cs/HWT/trunk/tools/containers.cs $$Revision: 3602 $$Date: 2021-11-17 16:00:51 +0100 (Mi, 17 Nov 2021) $$Author: user_b $$Id: containers.cs 3602 2021-11-17 15:00:51Z user_b $" ;
 public const string rcs_info_factories = "$URL: https://192.168.44.21:3793/svn/belredex_cs/HWT/trunk/tools/factories.cs $$Revision: 3509 $$Date: 2021-10-11 09:59:15 +0200 (Mo, 11 Okt 2021) $$Author: user_b $$Id: factories.cs 3509 2021-10-11 07:59:15Z user_b $" ;
@@ -411,7 +410,6 @@ public static void test_json () {
 	}
 
 
-public static IComparer<string> ci_comparer_s ;
 
 
 public static int ci_cmp_s (string a, string b) {

@@ -598,11 +598,11 @@ namespace ns_tools
             return res;
         }
 
-        public static bool is_null_or_empty(this to_range_set_u32 set)
+        public static bool is_null_or_empty(to_range_set_u32 set)
         {
             return set == null || set.is_empty();
         }
-        public static bool is_null_or_empty(this to_range_set_s32 set)
+        public static bool is_null_or_empty(to_range_set_s32 set)
         {
             return set == null || set.is_empty();
         }

@@ -123,7 +123,7 @@ namespace ns_tools
 			return new_name;
 		}
 
-		public static string substring(this string self, int start)
+		public static string substring(string self, int start)
 		{
 			if (string.IsNullOrEmpty(self))
 				return "";
@@ -132,7 +132,7 @@ namespace ns_tools
 			return self.Substring(start);
 		}
 
-		public static string substring(this string self, int start, int len)
+		public static string substring(string self, int start, int len)
 		{
 			if (string.IsNullOrEmpty(self))
 				return "";
@@ -191,7 +191,7 @@ namespace ns_tools
 			return dst;
 		}
 
-		public static string[] split_ln(this string self)
+		public static string[] split_ln(string self)
 		{
 			if (string.IsNullOrEmpty(self))
 				return new string[]{};
@@ -223,7 +223,7 @@ namespace ns_tools
 			return result.ToArray();
 		}
 		
-		public static string[] split(this string self, string sep)
+		public static string[] split(string self, string sep)
 		{
 			if (string.IsNullOrEmpty(self))
 				return new string[]{};
@@ -275,7 +275,7 @@ namespace ns_tools
 			return result;
 		}
 		
-		public static bool IsNullOrWhiteSpace(this string s)
+		public static bool IsNullOrWhiteSpace(string s)
 		{
 			return string.IsNullOrWhiteSpace(s);
 		}

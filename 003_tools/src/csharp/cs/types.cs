@@ -23,7 +23,7 @@ namespace ns_tools
 		}
 
 		public enum tq_endian {
-			little, big
+			little, big, le = little
 		}
 
 		public partial class to_text_attrib:ti_ini_dict {

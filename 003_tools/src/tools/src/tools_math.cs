@@ -941,17 +941,17 @@ public static string upstr(this string self) {
 }
 
 // return arg if not empty, empty otherwise
-public static string if_s0(this string self) {
+public static string if_s0(string self) {
 	return string.IsNullOrEmpty(self) ? "" : self;
 }
 
 // return arg if not empty, s otherwise
-public static string if_s0(this string self, string s) {
+public static string if_s0(string self, string s) {
 	return (string.IsNullOrEmpty(self) ? s : self) ?? "";
 }
 
 // return first non empty string
-public static string if_s0(this string self,   // first choice, possibly empty
+public static string if_s0(string self,   // first choice, possibly empty
 						   params string[] s)  // list of fallback strings, which may be empty
 {
 	if( !string.IsNullOrEmpty(self) ) { return self; }
@@ -1003,7 +1003,7 @@ public static string add_quotes(this string s) {
     return "\"" + n + "\"";
 }
 
-public static string strip_quotes(this string s) {
+public static string strip_quotes(string s) {
     var n = s.Length;
     var result =
         n >= 2 &&

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ns_tools {
 	public static partial class ts_tools {
 		public readonly static System.Globalization.CultureInfo culture_german2
-			= System.Globalization.CultureInfo.GetCultureInfo("de-DE_phoneb");
+			= get_culture("de-DE_phoneb", "de-DE");
 
 		public static to_comparer<string> ci_comparer_s = new to_comparer<string>(ci_cmp_s);
 
@@ -97,7 +97,7 @@ namespace ns_tools {
 			return r;
 		}
 		
-		public static string c2s(char c) {
+		public static string c2s(this char c) {
 			return c.ToString();
 		}
 

@@ -3,23 +3,23 @@ using System.Linq;
 
 namespace ns_tools {
 	public static partial class ts_tools {
-		public static string format(this long x) {
+		public static string format(long x) {
 			return x.ToString(fmt_num_xfer);
 		}
 
-		public static string format(this ulong x) {
+		public static string format(ulong x) {
 			return x.ToString(fmt_num_xfer);
 		}
 
-		public static string format(this int x) {
+		public static string format(int x) {
 			return format((long)x);
 		}
 
-		public static string format(this uint x) {
+		public static string format(uint x) {
 			return format((ulong)x);
 		}
 
-		public static string format_print(this long x) {
+		public static string format_print(long x) {
 			string r = x.ToString(fmt_num_print);
 			int i = r.Length - 3;
 			int j = (r[0] == '-') ? 1 : 0;
@@ -31,7 +31,7 @@ namespace ns_tools {
 			return r;
 		}
 
-		public static string format_print(this ulong x) {
+		public static string format_print(ulong x) {
 			string r = x.ToString(fmt_num_print);
 			int i = r.Length - 3;
 			while (i > 0) {
@@ -42,11 +42,11 @@ namespace ns_tools {
 			return r;
 		}
 
-		public static string format_print(this int x) {
+		public static string format_print(int x) {
 			return format_print((long)x);
 		}
 
-		public static string format_print(this uint x) {
+		public static string format_print(uint x) {
 			return format_print((ulong)x);
 		}
 
@@ -321,29 +321,29 @@ namespace ns_tools {
 			return true;
 		}
 
-		public static string format_print(this float x) {
+		public static string format_print(float x) {
 			return x.ToString("N", fmt_num_print);
 		}
 
-		public static string format_print(this float x, string format = "N") {
+		public static string format_print(float x, string format = "N") {
 			modify_format(ref format);
 			return x.ToString(format, fmt_num_print);
 		}
 
-		public static string format(this float x) {
+		public static string format(float x) {
 			return x.ToString(fmt_num_xfer);
 		}
 
-		public static string format(this float x, string format) {
+		public static string format(float x, string format) {
 			modify_format(ref format);
 			return x.ToString(format, fmt_num_xfer);
 		}
 
-		public static string format_print(this double x) {
+		public static string format_print(double x) {
 			return x.ToString("G", fmt_num_print);
 		}
 
-		public static string format_print(this double x, string format = "G") {
+		public static string format_print(double x, string format = "G") {
 			modify_format(ref format);
 			return x.ToString(format, fmt_num_print);
 		}
@@ -355,11 +355,11 @@ namespace ns_tools {
 			}
 		}
 
-		public static string format(this double x) {
+		public static string format(double x) {
 			return x.ToString(fmt_num_xfer);
 		}
 
-		public static string format(this double x, string format) {
+		public static string format(double x, string format) {
 			return x.ToString(format, fmt_num_xfer);
 		}
 

@@ -1,0 +1,49 @@
+// Stand-in for the fastJSON library (not served by NuGet), written for WT20 with the members its code calls.
+// The work is handed on to Newtonsoft.Json.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace fastJSON
+{
+	public static class JSON
+	{
+		/// <summary> objects that are values rather than records (IComparable, such as a Dim) are written as their text </summary>
+		class value_converter : JsonConverter
+		{
+			public override bool CanConvert(Type t) => t.IsClass && t != typeof(string) && typeof(IComparable).IsAssignableFrom(t);
+			public override bool CanRead => false;
+			public override object ReadJson(JsonReader reader, Type t, object existing, JsonSerializer serializer) => throw new NotSupportedException();
+			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => writer.WriteValue(value.ToString());
+		}
+
+		static JsonSerializerSettings settings(Formatting f) => new JsonSerializerSettings {
+			Formatting = f,
+			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+			Converters = { new value_converter() },
+		};
+
+		/// <summary> JSON text to Dictionary&lt;string,object&gt;, List&lt;object&gt;, long, double, string, bool or null </summary>
+		public static object Parse(string json)
+		{
+			using (var reader = new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Double })
+				return to_object(JToken.ReadFrom(reader));
+		}
+
+		static object to_object(JToken t)
+		{
+			switch (t.Type) {
+				case JTokenType.Object: return ((JObject)t).Properties().ToDictionary(p => p.Name, p => to_object(p.Value));
+				case JTokenType.Array: return t.Select(to_object).ToList();
+				case JTokenType.Null: case JTokenType.Undefined: return null;
+				default: return ((JValue)t).Value;
+			}
+		}
+
+		public static string ToJSON(object obj) => JsonConvert.SerializeObject(obj, settings(Formatting.None));
+
+		public static string ToNiceJSON(object obj) => JsonConvert.SerializeObject(obj, settings(Formatting.Indented));
+	}
+}
