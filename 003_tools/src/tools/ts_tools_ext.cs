@@ -72,6 +72,7 @@ namespace ns_tools {
 		public static string format_print(this double x, string fmt) => ts_tools.format_print(x, fmt);
 		public static int s2i(this string x) => ts_tools.s2i(x);
 		public static double s2r(this string x) => ts_tools.s2r(x);
+		public static Dim s2rx(this string x) => to_calc.s2rx(x);
 		public static long as_signed(this IConvertible o) => ts_tools.as_signed(o);
 		public static double put_in_range(this double x, double lo, double hi) => ts_tools.put_in_range(x, lo, hi);
 		public static int round_i(this double x) => ts_tools.round_i(x);

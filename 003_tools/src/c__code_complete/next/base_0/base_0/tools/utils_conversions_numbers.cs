@@ -117,7 +117,11 @@ namespace ns_tools {
 		}
 
 		public static double s2r(string x) {
-			return simple_s2r(x);
+			try {
+				return simple_s2r(x);
+			} catch (to_exception) {
+				return to_calc.s2rx(x).dim2r();     // not a plain number: a formula
+			}
 		}
 
 		public static double simple_s2r(string tx) {
