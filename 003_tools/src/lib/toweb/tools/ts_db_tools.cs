@@ -147,7 +147,7 @@ namespace ns_tools
       return v + " " + collate + " LIKE " + ts_tools.quote_sql_string("%" + sub + "%");
     }
 
-    public static readonly CultureInfo culture_german2 = CultureInfo.GetCultureInfo("de-DE_phoneb");
+    public static readonly CultureInfo culture_german2 = ts_tools.get_culture("de-DE_phoneb", "de-DE");
 
     public static Func<string, string, int> compare_sql =
       (a, b) => string.Compare(a, b, culture_german2, CompareOptions.IgnoreCase);
@@ -219,6 +219,7 @@ namespace ns_tools
         using (var cmd = new OdbcCommand(command, connection))
         {
           in_odbc_command(connection, command);
+          cmd.Transaction = transaction?.transaction;
           try
           {
             cmd.ExecuteNonQuery();
