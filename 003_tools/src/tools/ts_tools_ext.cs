@@ -100,6 +100,8 @@ namespace ns_tools {
 		public static string if_s0(this string s, params string[] alt) => ts_tools.if_s0(s, alt);
 		public static string strip_quotes(this string s) => ts_tools.strip_quotes(s);
 
+		public static string sql_and(this string[] a) => ts_db_tools.sql_and(a);
+
 		/// <summary> the text for a WPF label: "_" doubled, so that no character becomes an access key </summary>
 		public static string no_hotkeys(this string s) => s?.Replace("_", "__");
 		#endregion
