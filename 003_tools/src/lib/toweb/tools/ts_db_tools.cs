@@ -303,6 +303,9 @@ namespace ns_tools
     public const string fd_p7 = "p7";
     public const string fd_p8 = "p8";
     public const string fd_p9 = "p9";
+    // the same keys under the names the record classes use
+    public const string cn_title = td_title, cn_comment = fd_comment, cn_sort = td_sort, cn_type_name = fd_type_name, cn_head = fd_head,
+      cn_dim = fd_dim, cn_max_len = fd_max_len, cn_section = fd_section, cn_p0 = fd_p0, cn_p1 = fd_p1;
     public const string ft_bool = "bool";
     public const string ft_sbyte = "sbyte";
     public const string ft_byte = "byte";

@@ -9,7 +9,7 @@ using ns_tools;
 namespace ns_mat_classes { 
   [Table( Name = to_manufacturer.n_dbt)]
   public class to_manufacturer: to_db_, ti_ini_dict {
-    public const string n_dbt = "collector";
+    public const string n_dbt = "manufacturer";
     public const string dbt_comment = "Hersteller";
     public new static to_db_prop create_prop( to_db_prop res = null) {
       if ( res == null)  res = new to_db_prop();
