@@ -1090,5 +1090,56 @@ namespace ns_wpf_ex
         public double ZeroScaled => double2dim(0).dim2r();
 
         #endregion
+
+        #region out of range
+
+        bool _visualize_out_of_range, marked;
+        object background_unmarked;
+
+        /// <summary>
+        /// a typed number outside Minimum..Maximum is shown on a red ground (until it is clipped when taken over)
+        /// </summary>
+        public bool visualize_out_of_range
+        {
+            get { return _visualize_out_of_range; }
+            set
+            {
+                _visualize_out_of_range = value;
+                mark_range();
+            }
+        }
+
+        protected override void OnTextChanged(string oldValue, string newValue)
+        {
+            base.OnTextChanged(oldValue, newValue);
+            mark_range();
+        }
+
+        void mark_range()
+        {
+            bool out_of_range = visualize_out_of_range
+                && double.TryParse(Text, System.Globalization.NumberStyles.Any, CultureInfo, out double v)
+                && (v < (Minimum ?? double.NegativeInfinity) || v > (Maximum ?? double.PositiveInfinity));
+            if (out_of_range == marked)
+            {
+                return;
+            }
+            marked = out_of_range;
+            if (out_of_range)
+            {
+                background_unmarked = ReadLocalValue(BackgroundProperty);
+                Background = System.Windows.Media.Brushes.LightPink;
+            }
+            else if (background_unmarked == DependencyProperty.UnsetValue)
+            {
+                ClearValue(BackgroundProperty);
+            }
+            else
+            {
+                SetValue(BackgroundProperty, background_unmarked);
+            }
+        }
+
+        #endregion
     }  // class DimUpDown
 }  // namespace ns_wpf_ex

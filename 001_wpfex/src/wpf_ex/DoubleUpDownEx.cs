@@ -157,6 +157,6 @@ namespace ns_wpf_ex
       { get => base.IsReadOnly ;
         set => base.IsReadOnly = value ;
       }
-    void ti_UpDown.set_IsEnabled(bool value) => IsEnabled = value ;
+    bool ti_UpDown.IsEnabled { set => IsEnabled = value ; }
   }
 }

@@ -42,7 +42,16 @@ namespace ns_wpf_ex
       Vertical         = VerticalInner | VerticalOuter,
       Inner            = HorizontalInner | VerticalInner,
       Outer            = HorizontalOuter | VerticalOuter,
-      Complete         = Horizontal | Vertical
+      Complete         = Horizontal | Vertical,
+      // the names of another version
+      All              = Complete,
+      HGrid            = HorizontalInner,
+      VGrid            = VerticalInner,
+      InnerHorizontal  = HorizontalInner,
+      InnerVertical    = VerticalInner,
+      HorizontalBorders = HorizontalOuter,
+      VerticalBorders  = VerticalOuter,
+      Outside          = Outer
     }
 
 

@@ -184,8 +184,8 @@ public bool TransferFocus { set => rbt.TransferFocus = value; get => rbt.Transfe
 	}
 
 	bool	ti_RadioButtonEx.IsFocused => IsFocused;
-	void ti_RadioButtonEx.set_IsEnabled(bool value) => 
-		IsEnabled=value;
+	bool ti_RadioButtonEx.IsEnabled { set => 
+		IsEnabled=value; }
 
 
 	object	ti_RadioButtonEx.Tag 

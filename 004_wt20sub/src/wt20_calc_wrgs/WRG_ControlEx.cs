@@ -12,7 +12,6 @@ using System.Windows.Controls.Primitives;
 using static ns_mat_classes.ts_mat_functions;
 using static ns_tools.ts_tools.tq_msg_box_button;
 using static ns_tools.ts_ui_tools;
-using static ns_wpf_ex.ts_ex_tool;
 
 namespace ns_wt20
 {

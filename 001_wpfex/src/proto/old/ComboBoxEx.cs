@@ -30,11 +30,11 @@ namespace ns_wpf_ex
                 {
                     if (edt == null)
                     {
-                        return ns_tools.tq_decision.is_not;
+                        return ns_tools.tq_decision.never;
                     }
                     else
                     {
-                        return edt.CanUndo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.as_is;      // or may be ???
+                        return edt.CanUndo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.no;      // or may be ???
                     }
                 }
             }
@@ -54,11 +54,11 @@ namespace ns_wpf_ex
                 {
                     if (edt == null)
                     {
-                        return ns_tools.tq_decision.is_not;
+                        return ns_tools.tq_decision.never;
                     }
                     else
                     {
-                        return edt.CanRedo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.as_is;      // or may be ???
+                        return edt.CanRedo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.no;      // or may be ???
                     }
                 }
             }
@@ -69,6 +69,11 @@ namespace ns_wpf_ex
                 {
                     edt.Redo();
                 }
+            }
+
+            void ns_tools.ti_textbox.SelectAll()
+            {
+                edt?.SelectAll();
             }
             #endregion
             #region interface ti_TextBox  for dlg_text

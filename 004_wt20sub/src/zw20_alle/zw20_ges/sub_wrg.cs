@@ -17,7 +17,6 @@ using Xceed.Wpf.AvalonDock.Controls;
 using Xceed.Wpf.AvalonDock.Layout;
 using static ns_wt20.sub_roh_aus;
 using static ns_wt20.tc_fkt_be_wg;
-using static ns_wpf_ex.WindowPlacementEx;
 using static System.Reflection.BindingFlags;
 using static ns_wpf_ex.TreeViewEx;
 using static ns_wt20.sub_wrg;
@@ -28,12 +27,10 @@ using Brushes = System.Windows.Media.Brushes;
 using static ns_tools.ts_tools;
 using static ns_wt20.to_txt_obj;
 using Color = System.Windows.Media.Color;
-using static ns_wpf_ex.TreeViewSQLEx;
 using static System.TimeZoneInfo;
 using ns_clarion;
 using Window = System.Windows.Window;
 using d_msg = ns_tools.ts_ui_tools;
-using d_win = ns_wpf_ex.Win10Color;
 
 namespace ns_wt20{
   //####################################################################################

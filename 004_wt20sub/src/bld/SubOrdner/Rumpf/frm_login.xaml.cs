@@ -69,7 +69,7 @@ namespace ns_wt20
 
         if (ts_matdb.dbt_is_local)
           {
-          ts_wpf_ex.WindowEx.modify_program_ini (null, "local_sabe", ts_wt_main.sachbearbeiter.as_dict ());
+          ns_wpf_ex.WindowEx.modify_program_ini (null, "local_sabe", ts_wt_main.sachbearbeiter.as_dict ());
           }
         else
           ts_wt_main.sachbearbeiter.update (ts_matdb.connection);
