@@ -229,12 +229,15 @@ public class WindowEx : Window
   }
   #endregion
 
-  /// <summary> the context menu of a text field that is ti_textbox_menu (also the text part of a ComboBoxEx): the standard text operations, then what f_supply_menu adds </summary>
+  /// <summary>
+  /// the context menu of a text field that is ti_textbox_menu (also the text part of a ComboBoxEx) and has no menu of
+  /// its own: the standard text operations, then what f_supply_menu adds
+  /// </summary>
   static void text_menu_opening(object sender, ContextMenuEventArgs e)
   {
     var box = (TextBox)sender;
     var owner = box is ti_textbox_menu ? box : box.TemplatedParent;
-    if (!(owner is ti_textbox_menu m && owner is ti_textbox t)) return;
+    if (box.ContextMenu != null || !(owner is ti_textbox_menu m && owner is ti_textbox t)) return;
     var menu = new ContextMenu();
     foreach (var op in to_textbox_tools.new_standard_textmenu(t))
     {
@@ -249,6 +252,8 @@ public class WindowEx : Window
       menu.Items.Add(mnue);
     }
     m.f_supply_menu?.Invoke(t, menu);
-    box.ContextMenu = menu;
+    menu.PlacementTarget = box;
+    menu.IsOpen = true;
+    e.Handled = true;
   }
 }
