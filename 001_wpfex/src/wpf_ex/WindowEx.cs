@@ -55,14 +55,18 @@ public class WindowEx : Window
     EventManager.RegisterClassHandler(typeof(TextBox), ContextMenuOpeningEvent, new ContextMenuEventHandler(text_menu_opening));
   }
 
+  /// <summary> the ti_persistent_data controls that got their value on load: those still here store it on close </summary>
+  readonly List<ti_persistent_data> l_persistent = new List<ti_persistent_data>();
+
   public WindowEx()
   {
     SourceInitialized += (s, e) => restore_location();
     Loaded += (s, e) => ts_wpf_tools.step_controls(this, c =>
     {
       if (c is ti_force_update f) f.force_update();
-      if (c is ti_persistent_data p && c is FrameworkElement fe && !string.IsNullOrEmpty(p.PersistentName))
+      if (c is ti_persistent_data p && c is FrameworkElement fe && !string.IsNullOrEmpty(p.PersistentName) && !l_persistent.Contains(p))
       {
+        l_persistent.Add(p);
         var o = read_program_ini(fe, p.PersistentName);
         if (o != null) p.do_on_load(o);
       }
@@ -105,10 +109,10 @@ public class WindowEx : Window
 
   protected override void OnClosed(EventArgs e)
   {
-    ts_wpf_tools.step_controls(this, c =>
+    foreach (var p in l_persistent)
     {
-      if (c is ti_persistent_data p && !string.IsNullOrEmpty(p.PersistentName)) p.do_on_closed();
-    });
+      if (ts_wpf_tools.get_parent_form(p as DependencyObject) == this) p.do_on_closed();
+    }
     base.OnClosed(e);
   }
 
