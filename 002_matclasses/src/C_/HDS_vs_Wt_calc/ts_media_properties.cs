@@ -1027,7 +1027,7 @@ namespace ns_wt_calc
                         ts_tools.assert(v <= 1, "vol>1");
                     }
 
-                    if (worst_delta == 0) System.Diagnostics.Debug.WriteLine($"  {m.name()} T2Vol Vol2T max={worst_delta}");
+                    if (worst_delta == 0) System.Diagnostics.Debug.WriteLine($"  {m.name} T2Vol Vol2T max={worst_delta}");
                     for (Dim T = celsius_0; T <= celsius_100; T += (1) * K)
                     {
                         check_factor(m.cp(T, 1), m.cp_100(T), exspected_accuracy);
@@ -1036,11 +1036,11 @@ namespace ns_wt_calc
                         check_factor(m.rho1(T, 0), rho_water(T), exspected_accuracy);
                     }
 
-                    if (worst_delta == 0) System.Diagnostics.Debug.WriteLine($"  {m.name()} cp rho max={worst_delta:g3}");
+                    if (worst_delta == 0) System.Diagnostics.Debug.WriteLine($"  {m.name} cp rho max={worst_delta:g3}");
                     // max vol entspricht messwertetabelle          
                     worst_delta = 0;
                     check_factor(m.max_Vol(), m.T2Vol(m.minT()), exspected_accuracy);
-                    if (worst_delta == 0) System.Diagnostics.Debug.WriteLine($"  {m.name()} Vol(T(Vol_max)) max={worst_delta:g3}");
+                    if (worst_delta == 0) System.Diagnostics.Debug.WriteLine($"  {m.name} Vol(T(Vol_max)) max={worst_delta:g3}");
                 }
 
             System.Diagnostics.Debug.WriteLineIf(do_create_medium_antifrogen, $"  ok");

@@ -4,7 +4,7 @@ using static ns_tools.Dim;
 
 namespace ns_wt_calc {
 
-public static class ts_media_properties {
+public static partial class ts_media_properties {
 
   static double worst_delta; // xxxxxxxx für Unit-Tests
   static double last_delta;
