@@ -6,6 +6,7 @@ using Xunit;
 
 namespace wt20_tests
 {
+	[Collection(calc_globals.name)]
 	public class calc_tests
 	{
 		[Fact]
