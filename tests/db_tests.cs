@@ -13,14 +13,14 @@ namespace wt20_tests
 	{
 		static readonly to_db_prop p = to_fragments_.static_prop;
 
-		static string constr()
+		internal static string constr()
 		{
 			var s = Environment.GetEnvironmentVariable("WT20_DB_CONSTR");
 			Assert.False(string.IsNullOrEmpty(s), "WT20_DB_CONSTR is not set: run the tests through .ci/run, which starts MariaDB");
 			return s;
 		}
 
-		static OdbcConnection open()
+		internal static OdbcConnection open()
 		{
 			var con = new OdbcConnection(constr());
 			con.open_con(p, false);

@@ -144,7 +144,7 @@ namespace ns_wpf_ex
             }
 
         //-----------------------
-        public void edit_record(tle_db_cache le)
+        public void edit_record(tle_db_cache le=null)
             {
             if (f_edit_item==null)
                 return;

@@ -478,7 +478,7 @@ namespace ns_wpf_ex
 
                             if (reverse)
                             {
-                                object p = l_item.last();
+                                object p = l_item.step_backward(x => true);
                                 src = p as tle_db_cache;
                                 for (int i = nr_rows - 1; i >= 0; i--)
                                 {
@@ -500,7 +500,7 @@ namespace ns_wpf_ex
                             }
                             else
                             {
-                                object n = l_item.first();
+                                object n = l_item.step_forward(x => true);
                                 src = n as tle_db_cache;
                                 for (int i = 0; i < nr_rows; i++)
                                 {

@@ -103,6 +103,9 @@ namespace ns_tools {
 			revision = r;
 		}
 
+		/// <summary> the name a user knows the record by: its value of the table's sort field </summary>
+		public virtual string standard_name => get_string(this[prop().get_td_sort()]);
+
 		public override string ToString() {
 			return prop()?.n_dbt + "#" + id;
 		}

@@ -765,7 +765,7 @@ namespace ns_tools
     }
 
     [SuppressMessage("Microsoft.Security", "CA2100:Review SQL queries for security vulnerabilities")]
-    public void delete_rec(System.Data.Odbc.OdbcConnection connection, int id, to_db_transaction transaction)
+    public void delete_rec(System.Data.Odbc.OdbcConnection connection, int id, to_db_transaction transaction = null)
     {
       string sql = "DELETE FROM `" + n_dbt + "` WHERE id = " + id.ToString() + ";";
       ts_db_tools.odbc_action(connection, sql, null, transaction);
@@ -779,7 +779,7 @@ namespace ns_tools
     }
 
     [SuppressMessage("Microsoft.Security", "CA2100:Review SQL queries for security vulnerabilities")]
-    public to_db_ get_rec(System.Data.Odbc.OdbcConnection connection, int id, to_db_transaction transaction)
+    public to_db_ get_rec(System.Data.Odbc.OdbcConnection connection, int id, to_db_transaction transaction = null)
     {
       to_db_ result = create_dbt_object();
       do_get_rec(connection, id, result, transaction);

@@ -168,6 +168,13 @@ namespace ns_tools {
 			return tq_read_result.end_of_batch;
 		}
 
+		/// <summary> up to count elements from tgt on (from the first or, reverse, the last when tgt is null) </summary>
+		public List<T> read(object tgt, int count, bool reverse) {
+			var l = new List<T>();
+			read(tgt, count, reverse, o => { l.Add((T)o); return false; });
+			return l;
+		}
+
 		public T step_forward(Func<T, bool> f) {
 			for(T obj = first; obj != null; obj = (T)obj.next) {
 				if(f(obj)) {

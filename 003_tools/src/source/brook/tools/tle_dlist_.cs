@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 
 namespace ns_tools {
 	/// <summary> an element of a doubly linked list (tl_dlist); owner is the list that holds it </summary>
@@ -12,6 +13,26 @@ namespace ns_tools {
 		eof = end_of_file,
 		found_or_aborted,
 		end_of_batch,
+	}
+
+	public enum tq_db_state {
+		unknown, active, absent,
+	}
+
+	/// <summary> a row of a table in a cached list: obj is the record (state active), or a stand-in while it is read or past the end </summary>
+	public class tle_db_cache: tle_dlist_, INotifyPropertyChanged {
+		object my_obj;
+		public tq_db_state state;
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		public object obj {
+			get => my_obj;
+			set {
+				my_obj = value;
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(obj)));
+			}
+		}
 	}
 
 	public enum tq_dlist_pos {
