@@ -112,7 +112,7 @@ namespace ns_wpf_ex
         //-----------------------
         public static bool query_del(VDataGridEx grd,to_db_ item)
             {
-            return ts_ui_tools.msg_box("Eintrag '"+item.standard_name+"' löschen?","Frage","Oc")==ModalResult.OK;
+            return ts_ui_tools.msg_box("Eintrag '"+item.standard_name+"' löschen?","Frage","Oc")==ModalResult.Yes;
             }
 
         //-----------------------

@@ -176,7 +176,7 @@ namespace ns_wpf_ex
             };
             string tmp = Text;
             ModalResult dr = ts_wpf_tools.prompt(ref tmp,Title,Caption,true,f_modify_all);
-            if (dr==ModalResult.OK)
+            if (dr==ModalResult.Yes)
                 {
                 Text=tmp;
             }

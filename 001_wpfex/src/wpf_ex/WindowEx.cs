@@ -39,7 +39,7 @@ public class WindowEx : Window
   /// <summary> the standard colour of a ButtonEx by its ModalResult </summary>
   public static readonly Dictionary<ModalResult, Brush> l_btn_col = new Dictionary<ModalResult, Brush>
   {
-    { ModalResult.OK, brush_OK }, { ModalResult.Yes, brush_OK }, { ModalResult.Save, brush_OK },
+    { ModalResult.OK, brush_OK }, { ModalResult.Save, brush_OK },
     { ModalResult.Cancel, brush_Cancel }, { ModalResult.No, brush_Cancel }, { ModalResult.Abort, brush_Cancel },
   };
 

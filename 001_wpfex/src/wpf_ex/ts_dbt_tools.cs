@@ -22,8 +22,8 @@ public static class ts_dbt_tools
   /// <summary>
   /// A form with a row for each field of the record's table (to_db_prop: label, unit, comment as tool tip; calculated,
   /// read_only and no_edit fields cannot be changed). OK puts the values into the record through its fields and
-  /// answers how to store it: normal OK (the caller keeps it), edit Yes (update its row; Save when it has none yet),
-  /// new_ Save (insert a new row). view and read_only show a stored record unchanged (answer Cancel); a record without
+  /// answers how to store it: OK (= Yes: the caller keeps it, a grid updates its row), Save (insert a new row) for
+  /// new_ and for an edited record that has no row yet. view and read_only show a stored record unchanged (answer Cancel); a record without
   /// a row yet may be filled in there and gets Save. Cancel leaves the record as it was.
   /// </summary>
   public static ModalResult create_dbt_form(to_db_ obj, tq_dialog_mode mode = tq_dialog_mode.normal, string title = "")
@@ -56,7 +56,7 @@ public static class ts_dbt_tools
     }
     if (frm.ShowModal() != ModalResult.OK || ro) return ModalResult.Cancel;
     foreach (var f in l_store) f();
-    return mode == tq_dialog_mode.normal ? ModalResult.OK : mode == tq_dialog_mode.new_ || obj.id == 0 ? ModalResult.Save : ModalResult.Yes;
+    return mode == tq_dialog_mode.new_ || (mode != tq_dialog_mode.normal && obj.id == 0) ? ModalResult.Save : ModalResult.OK;
   }
 
   /// <summary> the row of a field by its type, and how to read its value back (in the type of v) </summary>

@@ -52,7 +52,7 @@ namespace ns_tools {
 		no, never, tq_false, is_not, as_is, is_as, tq_true,
 	}
 
-	/// <summary> the result of a dialog; MB1 is the first extra button of a message box </summary>
+	/// <summary> the result of a dialog; the affirmative answers OK and Yes are one value; MB1 is the first extra button of a message box </summary>
 	public enum ModalResult {
 		NotSet = -1,
 		None = 0,
@@ -63,7 +63,7 @@ namespace ns_tools {
 		Cancel = 2,
 		Abort = 3,
 		Retry = 4,
-		Yes = 6,
+		Yes = OK,
 		No = 7,
 		Save = 8,
 		delete = 9,

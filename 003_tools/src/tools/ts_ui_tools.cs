@@ -62,7 +62,6 @@ namespace ns_tools {
 				case ModalResult.Cancel: return "Abbrechen";
 				case ModalResult.Abort: return "Abbruch";
 				case ModalResult.Retry: return "Wiederholen";
-				case ModalResult.Yes: return "Ja";
 				case ModalResult.No: return "Nein";
 				case ModalResult.Save: return "Speichern";
 				case ModalResult.delete: return "Löschen";
