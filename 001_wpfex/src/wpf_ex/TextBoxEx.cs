@@ -127,14 +127,14 @@ namespace ns_wpf_ex
        ------------ */
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public ns_tools.tq_decision UndoPossible
-      { get { return CanUndo ? ns_tools.tq_decision.tq_true : ns_tools.tq_decision.no ; } }
+      { get { return CanUndo ? ns_tools.tq_decision.tq_true : ns_tools.tq_decision.tq_false ; } }
     void ns_tools.ti_textbox.Undo() { Undo() ; }
     /* ------------
         RedoPossible, Redo
        ------------ */
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
     public ns_tools.tq_decision RedoPossible
-      { get { return CanRedo ? ns_tools.tq_decision.tq_true : ns_tools.tq_decision.no ; } }
+      { get { return CanRedo ? ns_tools.tq_decision.tq_true : ns_tools.tq_decision.tq_false ; } }
     void ns_tools.ti_textbox.Redo() { Redo() ; }
     /* ------------
         Multiline

@@ -47,9 +47,9 @@ namespace ns_tools {
 		void SelectAll();
 	}
 
-	/// <summary> a yes/no answer with its degrees </summary>
+	/// <summary> a yes/no answer with its degrees: never (not at all), no (not now), yes; the other names are their spellings elsewhere </summary>
 	public enum tq_decision {
-		no, never, tq_false, is_not, as_is, is_as, tq_true,
+		no, never, is_as, tq_false = no, as_is = no, is_not = never, tq_true = is_as,
 	}
 
 	/// <summary> the result of a dialog; the affirmative answers OK and Yes are one value; MB1 is the first extra button of a message box </summary>

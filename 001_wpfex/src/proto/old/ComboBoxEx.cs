@@ -30,11 +30,11 @@ namespace ns_wpf_ex
                 {
                     if (edt == null)
                     {
-                        return ns_tools.tq_decision.never;
+                        return ns_tools.tq_decision.is_not;
                     }
                     else
                     {
-                        return edt.CanUndo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.no;      // or may be ???
+                        return edt.CanUndo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.as_is;      // or may be ???
                     }
                 }
             }
@@ -54,11 +54,11 @@ namespace ns_wpf_ex
                 {
                     if (edt == null)
                     {
-                        return ns_tools.tq_decision.never;
+                        return ns_tools.tq_decision.is_not;
                     }
                     else
                     {
-                        return edt.CanRedo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.no;      // or may be ???
+                        return edt.CanRedo ? ns_tools.tq_decision.is_as : ns_tools.tq_decision.as_is;      // or may be ???
                     }
                 }
             }
