@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
 using ns_clarion;
-using ns_master;
 using ns_mat_classes;
 using ns_tools;
 using ns_wpf_ex;

@@ -8,8 +8,6 @@ using static ns_tools.Dim_tools;
 using static ns_tools.Dim_tools.Dim_Konstanten;
 using static ns_tools.Dim_tools.Func_dim;
 using static ns_tools.ts_tools;
-using static ns_wdb.mdl_wdb;
-using ns_tu_grenzen = ns_tools.GlobalDb.ns_tu_grenzen;
 
 namespace ns_wt20
 {

@@ -1,7 +1,4 @@
-using ns_doc;
-using ns_log;
 using ns_tools;
-using ns_vis_gdi;
 using ns_wpf_ex;
 using System;
 using System.Xml.Linq;

@@ -1,5 +1,4 @@
 using ns_clarion;
-using ns_db;
 using ns_mat_classes;
 using ns_tools;
 using ns_wpf_ex;

@@ -1,6 +1,5 @@
 using ns_tools;
 using ns_clarion;
-using ns_db;
 using ns_wpf_ex;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using ns_clarion;
-using ns_msg;
 using ns_tools;
 using ns_wpf_ex;
 using System.Collections.Generic;

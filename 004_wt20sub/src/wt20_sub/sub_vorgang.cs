@@ -7,11 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Linq;
 using System.Windows.Documents;
-using ns_db;
-using static ns_tools.ts_reflection;
-using ns_standard;
 using ns_mat_classes;
-using ns_controls;
 
 namespace ns_wt20
 {

@@ -18,7 +18,6 @@ using static ns_wpf_ex.ts_wpf_tools;
 using static ns_wt20.ts_wt_main;
 using ns_wt20;
 using Color = System.Windows.Media.Color;
-using static ns_mat_classes.ts_mat_classes;
 
 namespace ns_wt20
 {

@@ -30,7 +30,7 @@ namespace ns_wt20
         to_tw_dim1.WT_Daten         d;
         to_tw_dim1.Randbedingungen  b;
 
-        ns_wt5.sub_wt5.extract_tw_dim(wt_element.geo, betrp, out d, out b, wt_element.geo.RR, wt_element.geo.lam_teil,
+        sub_wt5.extract_tw_dim(wt_element.geo, betrp, out d, out b, wt_element.geo.RR, wt_element.geo.lam_teil,
           wt_element.geo.Kreise
           ,null);
         d.f_report_calc = thread.signal_message;

@@ -6,9 +6,7 @@ using System.Windows.Documents;
 
 using ns_wpf_ex;
 using ns_tools;
-using ns_wt_const;
 using ns_mat_classes;
-using ns_mat_classes.Thermophysik;
 using WpfMath;
 
 using fastJSON;

@@ -13,15 +13,10 @@ using WpfDragAndDropSmorgasbord.DragDropFramework;
 using WpfDragAndDropSmorgasbord.DragDropFrameworkData;
 using ns_mat_classes;
 using ns_wpf_ex;
-using DotNetProjects.SVGImage.WPF;
 using Microsoft.Win32;
-using ns_tools.types;
-using ns_tools.xml;
 using fastJSON;
 using Path = System.IO.Path;
 using join = System.IO.Path;
-using ns_tools.B2G;
-using B2G;
 
 namespace ns_wt20
    {

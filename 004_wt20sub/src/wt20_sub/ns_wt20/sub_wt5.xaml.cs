@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Data.Linq;
-using ExcelClass;
 using ns_wt20;
 
 namespace ns_wt20 {

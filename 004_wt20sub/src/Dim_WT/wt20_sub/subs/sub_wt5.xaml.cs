@@ -21,23 +21,16 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using ns_clarion;
-using ns_drawing;
 using ns_mat_classes;
-using ns_mat_tools;
 using ns_wpf_ex;
 using ns_tools;
 
 using PolygonPoints = System.Collections.Generic.IList<System.Windows.Point>;
 using ArcSegments = System.Collections.Generic.IList<System.Windows.Media.ArcSegment>;
-using ns_dcf;
 using OxyPlot;
 using OxyPlot.Series;
 using System.Windows.Media.Media3D;
 using ns_wt20;
-using ns_wt20.Tools;
-using static ns_wt20.ts_tq_tools;
-using ns_mat_classes.Tools;
-using static SvgPathBuilder;
 
 namespace ns_wt20 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-using wt20_sub;
 using ns_wpf_ex;
 
 using OxyPlot;

@@ -8,14 +8,11 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Interop;
 using System.Windows.Threading;
 
-using wt20_sub;
 using ns_tools;
 using ns_clarion;
 using ns_mat_classes;
-using ns_torbetor_tools;
 using ns_wpf_ex;
 
-using static ns_wt20.tstr1_fkt;
 
 namespace ns_wt20
   {

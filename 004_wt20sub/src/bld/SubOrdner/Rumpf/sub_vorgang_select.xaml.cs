@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
 
-using ns_torbetor_tools;
 
 using ns_clarion;
 
@@ -13,7 +12,6 @@ using ns_mat_classes;
 
 using ns_wpf_ex;
 
-using wt20_sub;
 
 using ns_tools;
 

@@ -9,7 +9,6 @@ using mat = ns_mat_classes;
 using Clr = ns_clarion;
 using Db = ns_wpf_db;
 using Dim = ns_tools.Dim;
-using Err = ns_tools.short_output;
 using ns_wpf_ex;
 using tls = ns_tools.ts_tools;
 using WPFtools = ns_wpf_ex.ts_wpf_tools;

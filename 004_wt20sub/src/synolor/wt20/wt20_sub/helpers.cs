@@ -23,7 +23,6 @@ using System.Windows.Documents;
 using ns_tools;
 using SVGImage.SVG;
 using OxyPlot;
-using SVGImage.SVG.CSS;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using System.Diagnostics.Contracts;

@@ -1,6 +1,5 @@
 using MPFitLib;
 using ns_clarion;
-using ns_drag_drop;
 using ns_tools;
 using ns_wpf_ex;
 using OxyPlot;
@@ -19,8 +18,6 @@ using Thought.vCards;
 using Xceed.Wpf.Toolkit;
 using System.Collections.Concurrent;
 using ns_wt20;
-using ns_vc;
-using ns_enummember;
 using HorizontalAlignment = System.Windows.HorizontalAlignment;
 using VerticalAlignment = System.Windows.VerticalAlignment;
 

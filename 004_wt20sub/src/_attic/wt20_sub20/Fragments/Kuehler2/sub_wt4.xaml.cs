@@ -5,14 +5,12 @@ using System.Windows.Markup;
 using OxyPlot;
 using OxyPlot.Series;
 using ns_clarion;
-using ns_controls;
 using ns_tools;
 using ns_wpf_ex;
 using static ns_wt20.sub_wt4;
 using static ns_tools.ts_ui_tools;
 using static ns_tools.ts_tools;
 using static ns_tools.Dim_tools;
-using static ns_tools.Calc;
 
 namespace ns_wt20
 {

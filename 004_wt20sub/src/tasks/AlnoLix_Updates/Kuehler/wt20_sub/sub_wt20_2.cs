@@ -1,11 +1,8 @@
 using fastJSON;
 using MPFitLib;
 using ns_clarion;
-using ns_feuchte;
-using ns_log;
 using ns_mat_classes;
 using ns_tools;
-using ns_unit_dependent;
 using ns_wpf_ex;
 using OxyPlot;
 using OxyPlot.Series;
