@@ -588,7 +588,7 @@ namespace ns_wt20
 
         // ------------- to_element_bypass_pwt ---------------------------------------------------------
 
-        public class to_element_bypass_pwt : to_element_split_
+        public partial class to_element_bypass_pwt : to_element_split_
         {
             public to_betrp_wt5  betrp;
             public to_element_wt wt_element;

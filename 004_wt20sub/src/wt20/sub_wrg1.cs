@@ -245,7 +245,6 @@ namespace ns_wt20
             add_reg<to_element_regler>("Regler");
             add_reg<to_element_diagram>("diagram");
         }
-        public enum tq_mouse_release { vanished, locked, @fixed };
 
         static tq_mouse_release release = tq_mouse_release.vanished;
         static bool active = false;

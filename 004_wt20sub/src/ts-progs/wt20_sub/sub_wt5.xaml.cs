@@ -216,7 +216,6 @@ namespace ns_wt20
 			{
 			ts_wt_main.set_std_activity_state(this,  state);
 			}
-		public to_position_base position { get;set; }
 		string as_json()
 			{
 			var dict = wt5_data.as_dict();

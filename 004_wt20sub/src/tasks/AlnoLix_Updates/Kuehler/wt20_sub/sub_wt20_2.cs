@@ -15,7 +15,6 @@ namespace ns_wt20
 {
     public partial class sub_wt4 : UserControl, ti_transfer_data<to_kuehler_input_tw2>, ti_transfer_data<to_kuehler_result_tw2>, ti_subcontrol
     {
-        private DimUpDown edt_med_konz;
 
         void Btn_calc_many_Click(bool trocken)
         {
