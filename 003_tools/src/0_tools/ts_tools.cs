@@ -239,6 +239,12 @@ namespace ns_tools
             return x_a & x_b;
         }
 
+        /// <summary> a dimensionless range (count, factor) </summary>
+        public static bool try_get_dict(Dictionary<string, object> res, string en, ref tr_min_max<Dim> v)
+        {
+            return try_get_dict(res, en, ref v, (Dim)1);
+        }
+
         public static bool reset_dict(Dictionary<string, object> d, string key)
         {
             return d.Remove(key);
@@ -291,6 +297,10 @@ namespace ns_tools
         {
             set_dict(d, key + "_min", value.min, dim);
             set_dict(d, key + "_max", value.max, dim);
+        }
+        public static void set_dict(Dictionary<string, object> d, string key, tr_min_max<Dim> value)
+        {
+            set_dict(d, key, value, (Dim)1);
         }
         public static void set_dict(Dictionary<string, object> d, string key, Dictionary<string, object> value)
         {

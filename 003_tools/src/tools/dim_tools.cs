@@ -39,6 +39,9 @@ namespace ns_tools {
 		public static double dim2r(Dim x) { return x.dim2r(); }
 		public static double dim2r(double x) { return x; }
 		public static Dim r2dim(double x) { return new Dim(x); }
+		public static int dim2i(Dim x) { return ts_tools.round_i(x.dim2r()); }
+		/// <summary> alt where x is zero </summary>
+		public static Dim if_0(Dim x, Dim alt) { return x.is_zero() ? alt : x; }
 
 		public static Dim celsius(double c) { return celsius_0 + c * Dim.K; }
 		public static Dim kelvin(double k) { return k * Dim.K; }
@@ -129,6 +132,7 @@ namespace ns_tools {
 		public static Dim dim(this double x) { return new Dim(x); }
 		public static Dim redim(this double x, string unit) { return Dim_tools.redim(x, unit); }
 		public static bool is_null_or_zero(this Dim x) { return Dim_tools.is_null_or_zero(x); }
+		public static Dim if_0(this Dim x, Dim alt) { return Dim_tools.if_0(x, alt); }
 		public static string attach_dim(this string unit) { return Dim_tools.attach_dim(unit); }
 		public static string format_dim(this double x, Dim unit, string fmt) { return Dim_tools.format_dim(x, unit, fmt); }
 		public static string xformat_dim(this double x, string unit, string fmt) { return Dim_tools.xformat_dim(x, unit, fmt); }

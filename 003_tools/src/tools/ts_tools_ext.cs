@@ -87,6 +87,7 @@ namespace ns_tools {
 		#endregion
 
 		#region strings
+		public static void split_arg(this string a, out string n, out string v) => ts_tools.split_arg(a, out n, out v);
 		public static string pretty_dimension(this string s) => ts_tools.pretty_dimension(s);
 		public static List<string> split_paramstr(this string s) => ts_tools.split_paramstr(s);
 		public static bool is_xid_char(this char c) => ts_tools.is_xid_char(c);

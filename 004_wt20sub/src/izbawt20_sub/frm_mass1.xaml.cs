@@ -4,7 +4,6 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using static ns_clarion.ts_clarion;
 
 namespace ns_wt20
 {

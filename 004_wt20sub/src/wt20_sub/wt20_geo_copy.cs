@@ -1,3 +1,4 @@
+using ns_clarion;
 using ns_tools;
 using static ns_wt20.ts_wt_main;
 

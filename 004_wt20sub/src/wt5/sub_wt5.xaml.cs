@@ -12,7 +12,6 @@ using System.Windows.Media.TextFormatting;
 using ns_clarion;
 using ns_tools;
 using ns_wpf_ex;
-using static ns_clarion.ts_wt;
 using static ns_tools.ts_tools;
 using static ns_wpf_ex.ts_wpf_tools;
 using static ns_wt20.ts_wt_main;
