@@ -7,7 +7,6 @@ using ns_wpf_ex;
 using ns_clarion;
 using ns_mat_classes;
 using System.Windows.Threading;
-using Xceed.Wpf.AvalonDock.Controls;
 
 namespace ns_wt20
 {

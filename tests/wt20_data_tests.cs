@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using ns_clarion;
+using ns_mat_classes;
+using ns_tools;
+using ns_wt20;
+using Xunit;
+
+namespace wt20_tests
+{
+	/// <summary> the records of the program (ns_clarion) and its master data (ts_wt_main), against db/hwtdb.sql in the MariaDB of .ci/run </summary>
+	[Collection(calc_globals.name)]
+	public class wt20_data_tests
+	{
+		[Fact]
+		public void process_is_stored_found_by_the_clerk_prefix_read_back_updated_and_deleted()
+		{
+			using (var con = db_tests.open())
+			{
+				to_kun kun = null;
+				to_ans ans = null;
+				to_snippet snip = null;
+				to_kun.static_prop.step_rec<to_kun>(con, r => { kun = r; return true; }, "`kdnr`=10001");
+				to_ans.static_prop.step_rec<to_ans>(con, r => { ans = r; return true; }, "`kdnr`=" + kun.KDNR_INT);
+				to_snippet.static_prop.step_rec<to_snippet>(con, r => { snip = r; return true; }, "`name`='std_anschreiben'");
+
+				var prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 6);
+				var v = new to_vorgang { name = prefix + "-001", kundenprojekt = "Halle 3", anschreiben = snip.content, anrede = "Sehr geehrter Herr Petersen,",
+					sachbearbeiter = "MM", angelegt = DateTime.Today, angebotsdatum = DateTime.Today.AddDays(1) };
+				v.kunde_obj = kun;
+				v.ans_obj = ans;
+				v.insert(con);
+
+				// the filter of the process list (sub_vorgang_select.prefix)
+				var found = new List<int>();
+				to_vorgang.static_prop.step_rec<to_vorgang>(con, r => { found.Add(r.id); return false; },
+					"LEFT(`name`, " + prefix.Length + ")=" + prefix.quote_sql_string() + " " + ts_db_tools.collate);
+				Assert.Equal(new[] { v.id }, found);
+
+				var back = (to_vorgang)to_vorgang.static_prop.get_rec(con, v.id);
+				Assert.Equal(v.as_dict(), back.as_dict());
+				Assert.Equal("Lüftungsbau Nord GmbH", back.kunde_obj.NAME);
+				Assert.Equal("Jens Petersen", back.ans_obj.NAME);
+				Assert.StartsWith("vielen Dank", back.anschreiben);
+
+				back.kundenprojekt = "Halle 4";
+				back.update(con);
+				Assert.Equal("Halle 4", ((to_vorgang)to_vorgang.static_prop.get_rec(con, v.id)).kundenprojekt);
+
+				back.delete(con);
+				Assert.False(to_vorgang.static_prop.step_rec<to_vorgang>(con, r => true, "`id`=" + v.id));
+			}
+		}
+
+		static void check_master_data()
+		{
+			ts_wt_main.load_master_data();
+			var t20 = Dim_tools.celsius(20);
+			Assert.Equal(998.2, ts_wt_main.get_med("Wasser").f_dichte_fl(t20, 0).undim("kg/m3"), 1);
+			Assert.Same(ts_wt_main.med_wasser, ts_wt_main.get_med("Wasser"));
+			Assert.Equal("Cu", ts_wt_main.mat_Cu.key);
+			Assert.Same(ts_wt_main.mat_Al, ts_wt_main.get_mat("Unobtainium", ts_wt_main.mat_Al));
+			var cu12 = ts_wt_main.l_kernrohr.Single(r => r.key == "Cu12");
+			Assert.Equal(12.25, cu12.adia.undim("mm"), 6);
+			Assert.True(cu12.idia < cu12.adia);
+			Assert.Contains(ts_wt_main.l_lamelle, l => l.rohr_key == cu12.rohr_key);
+			Assert.Equal(30, ts_wt_main.l_lamelle.Single(l => l.key == "L30x26").raster_h.undim("mm"), 6);
+			Assert.Equal("", ts_wt_main.coating_none.key);
+			Assert.StartsWith("vielen Dank", ts_wt_main.get_snippet("std_anschreiben"));
+			Assert.NotEqual("", ts_wt_main.s_rr_choice);
+			Assert.Equal("Sehr geehrter Herr", ts_wt_main.get_global_string("anrede_male", ""));
+			Assert.Equal("-", ts_wt_main.get_global_string("no such string", "-"));
+		}
+
+		[Fact]
+		public void master_data_come_from_the_database_then_from_its_json_copies()
+		{
+			var m = Regex.Match(db_tests.constr(), @"^\s*Driver=\{([^}]*)\};(.*)$", RegexOptions.IgnoreCase);
+			var dir = Path.Combine(Path.GetTempPath(), "wt20_master_" + Guid.NewGuid().ToString("N"));
+			var (driver, constr, cache_dir) = (ts_matdb.s_dbt_driver, ts_matdb.constr, ts_matdb.n_cache_dir);
+			try
+			{
+				ts_matdb.s_dbt_driver = m.Groups[1].Value;
+				ts_matdb.constr = ts_matdb.get_constr(m.Groups[2].Value);
+				ts_matdb.n_cache_dir = dir;
+				ts_matdb.dbt_is_local = false;
+				ts_matdb.connection = null;
+				check_master_data();
+				Assert.False(ts_matdb.dbt_is_local);
+				ts_matdb.connection.Dispose();
+
+				ts_matdb.s_dbt_driver = "";  // no driver: local mode, from the JSON copies
+				ts_matdb.connection = null;
+				ts_wt_main.l_kernrohr.Clear();
+				check_master_data();
+				Assert.True(ts_matdb.dbt_is_local);
+			}
+			finally
+			{
+				(ts_matdb.s_dbt_driver, ts_matdb.constr, ts_matdb.n_cache_dir) = (driver, constr, cache_dir);
+				ts_matdb.dbt_is_local = false;
+				ts_matdb.connection = null;
+				to_calc.global_function_dict.Clear();
+				Directory.Delete(dir, true);
+			}
+		}
+	}
+}
