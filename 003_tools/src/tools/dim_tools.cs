@@ -65,6 +65,7 @@ namespace ns_tools {
 		#region math
 		public static Dim abs(Dim x) { return x.abs(); }
 		public static Dim pow2(Dim x) { return x * x; }
+		public static Dim pow3(Dim x) { return x * x * x; }
 		public static Dim root2(Dim x) { return x.root(2); }
 		public static Dim root3(Dim x) { return x.root(3); }
 		public static Dim root(Dim x, int n) { return x.root(n); }

@@ -117,12 +117,12 @@ namespace ns_wt20
 
         public static Dim Dichte_feuL(Dim p_ges, Dim theta, double x)
         {
-            return sub_wt4.Dichte_feuL(p_ges, theta, x);
+            return ts_mat_functions.f_luft_dichte(theta, p_ges, Rel_Feuchte(p_ges, theta, (Dim)x));
         }
 
         public static double Abs_Feuchte(Dim p_ges, Dim theta, double phi)
         {
-            return sub_wt4.Abs_Feuchte(p_ges, theta, phi);
+            return Dim_tools.dim2r(ts_mat_functions.f_absfeuchte(theta, p_ges, phi));
         }
 
 
@@ -1195,6 +1195,8 @@ namespace ns_wt20
 
             public int max_RR = 20;
 
+            public WT_Daten WT_Nachrechnung(Randbedingungen RB, int Segment_Faktor, Boolean zeige_Fortschritt) => to_tw_dim.WT_Nachrechnung(this, RB, Segment_Faktor, zeige_Fortschritt);
+
             public string as_json
             {
                 get
@@ -1229,7 +1231,7 @@ namespace ns_wt20
             public Dim K;
             public Dim dh_nach_dt;
 
-            public Dim alpha_i;
+            public Dim alpha_i = 0 * W / (m2 * Dim.K);
             public Dim Q_dot;
 
             public Rohrreihendaten Clone()

@@ -195,7 +195,7 @@ namespace ns_wt20
 			}
 
 			WT.Sammler_d_i = WT.sam_obj.diameter - WT.sam_obj.thickness * 2;
-			WT.Sammler_W = rb.V_dot_K / Pi * 4 / pow2(WT.Sammler_d_i);
+			WT.Sammler_W = rb.V_dot_K / pi * 4 / pow2(WT.Sammler_d_i);
 
 			R2.t_Km = mean(R2.t_K2, WT.RR[Anzahl_Bereiche].t_K1);
 			R2.rho_K_m = Dichte_K(rb.med, rb.Konz, R2.t_Km);
@@ -265,7 +265,7 @@ namespace ns_wt20
 
 					WT.Leerrohr = round_i(WT.n_l) * WT.n_q - WT.Kreise1_K * WT.AnzRohr_K1 - WT.Kreise2_K * WT.AnzRohr_K2;
 
-					R2.Re_K = dim2r(4.0 * abs(WT.m_dot_K) / (Pi * WT.d_i * WT.Kreise_K * R2.ny_K_m * R2.rho_K_m));
+					R2.Re_K = dim2r(4.0 * abs(WT.m_dot_K) / (pi * WT.d_i * WT.Kreise_K * R2.ny_K_m * R2.rho_K_m));
 					R2.w_K = abs(WT.m_dot_K) / R2.rho_K_m / (0.7853981633974483 * pow2(WT.d_i)) / WT.Kreise_K;
 
 					WT.Sammler_dp = dp_sammler(WT.med_volstrom, rb.med, rb.Konz, mean(rb.theta_KE, rb.theta_KA), WT.h, WT.Sammler_d_i, 1.2);
@@ -657,7 +657,7 @@ namespace ns_wt20
 			wt.RR[i].lambda_K_m = Wärmeleitfähigkeit_K(rb.med, rb.Konz, wt.RR[i].t_Km);
 			wt.RR[i].c_K_m = Wärmekapazität_K(rb.med, rb.Konz, wt.RR[i].t_Km);
 
-			wt.RR[i].w_K = 4.0 * abs(wt.m_dot_K) / (Pi * pow2(wt.d_i) * kreise * wt.RR[i].rho_K_m);
+			wt.RR[i].w_K = 4.0 * abs(wt.m_dot_K) / (pi * pow2(wt.d_i) * kreise * wt.RR[i].rho_K_m);
 
 			wt.RR[i].alpha_i = 1.0;
 			wt.RR[i].Re_K = dim2r(wt.RR[i].w_K * wt.d_i / wt.RR[i].ny_K_m);
