@@ -88,6 +88,7 @@ namespace ns_wt20
             public double R_Fouling_a = 0;
             public double R_Fouling_i = 0;
             public int max_RR = 20;
+            public WT_Daten WT_Nachrechnung(Randbedingungen RB, int Segment_Faktor, bool zeige_Fortschritt) => to_tw_double.WT_Nachrechnung(this, RB, Segment_Faktor, zeige_Fortschritt);
         }
 
         public class Fortschrittsdaten
@@ -183,7 +184,7 @@ namespace ns_wt20
         }
         public static double Dichte_feuL(double p_ges, double theta, double x)
         {
-            return dim2r(sub_wt4.Dichte_feuL(p_ges * Pa, celsius(theta), x) / (kg / m3));
+            return dim2r(to_tw_dim.Dichte_feuL(p_ges * Pa, celsius(theta), x) / (kg / m3));
         }
         public static double Abs_Feuchte(double p_ges, double theta, double phi)
         {
