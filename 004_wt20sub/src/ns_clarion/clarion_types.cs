@@ -84,4 +84,19 @@ namespace ns_clarion {
       string.IsNullOrWhiteSpace( s ) ? new List<tle_pos_tree>()
         : ((List<object>)fastJSON.JSON.Parse( s )).Select( k => from_dict( (Dictionary<string, object>)k ) ).ToList();
   }
+
+  /// <summary> the column names of the table grpos, for sorting and filtering its grid </summary>
+  public static class tb_grpos {
+    public const string name = to_grpos.cn_NAME;
+  }
+
+  /// <summary> the column names of the table snippet </summary>
+  public static class tb_snippet {
+    public const string name = to_snippet.cn_name;
+  }
+
+  /// <summary> long texts of a test: the fragment table of 003 under its own name </summary>
+  public class to_test_fragment : to_fragments_ {
+    public new static readonly to_db_prop static_prop = create_prop( new to_db_prop { n_dbt = "_test_fragment_", dbt_comment = "Fragmente (Test)" } );
+  }
 }

@@ -321,6 +321,8 @@ namespace ns_clarion {
       r.copy_from( this );
       return r;
     }
+
+    public to_vorgang clone() => (to_vorgang)Clone();
   }
 
   /// <summary>
@@ -364,7 +366,7 @@ namespace ns_clarion {
       if (string.IsNullOrWhiteSpace( res.dbt_comment ))
         res.dbt_comment = dbt_comment;
       if (string.IsNullOrWhiteSpace( res.n_dbt_create ))
-        res.n_dbt_create = "CREATE TABLE IF NOT EXISTS `" + res.n_dbt + "` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `kdnr` INT NOT NULL DEFAULT '0' COMMENT 'Kundennummer', `kdnr_int` INT NOT NULL DEFAULT '0' COMMENT 'interne Kundennummer', `name` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Name', `bezeich` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Bezeichnung', `partner` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Partner', `einkauf` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Einkauf (Ansprechpartner)', `email` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'E-Mail', `telefon` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefon', `telefax` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefax', `strasse` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Straße', `plz` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'PLZ', `ort` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Ort', `land` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Land', `rabatt` DOUBLE NOT NULL DEFAULT '0' COMMENT 'Rabatt [%]', `geraete` VARCHAR(200) NOT NULL DEFAULT '' COMMENT 'Geräte', UNIQUE INDEX `id` (`id`)) COMMENT=" + res.dbt_comment.quote_sql_string() + ";";
+        res.n_dbt_create = "CREATE TABLE IF NOT EXISTS `" + res.n_dbt + "` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `kdnr` INT NOT NULL DEFAULT '0' COMMENT 'Kundennummer', `kdnr_int` INT NOT NULL DEFAULT '0' COMMENT 'interne Kundennummer', `name` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Name', `bezeich` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Bezeichnung', `partner` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Partner', `einkauf` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Einkauf (Ansprechpartner)', `email` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'E-Mail', `telefon` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefon', `telefax` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefax', `strasse` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Straße', `plz` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'PLZ', `ort` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Ort', `land` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Land', `rabatt` DOUBLE NOT NULL DEFAULT '0' COMMENT 'Rabatt [%]', `geraete` INT NOT NULL DEFAULT '0' COMMENT 'Geräte (ungleich 0: Einbau in Geräte)', UNIQUE INDEX `id` (`id`)) COMMENT=" + res.dbt_comment.quote_sql_string() + ";";
       res.l_dbt_prop = new Dictionary<string, object>() { { "comment", dbt_comment }, { "sort", cn_NAME }, { "title", dbt_comment } };
       res.a_field = new[] { cn_KDNR, cn_KDNR_INT, cn_NAME, cn_BEZEICH, cn_PARTNER, cn_EINKAUF, cn_EMAIL, cn_TELEFON, cn_TELEFAX, cn_STRASSE, cn_PLZ, cn_ORT, cn_LAND, cn_RABATT, cn_GERAETE };
       if (res.l_field_prop == null)
@@ -385,7 +387,7 @@ namespace ns_clarion {
       res.l_field_prop.Add( cn_ORT, new Dictionary<string, object>() { { "max_len", 60 }, { "comment", "Ort" }, { "head", "Ort" }, { "type_name", "string" } } );
       res.l_field_prop.Add( cn_LAND, new Dictionary<string, object>() { { "max_len", 40 }, { "comment", "Land" }, { "head", "Land" }, { "type_name", "string" } } );
       res.l_field_prop.Add( cn_RABATT, new Dictionary<string, object>() { { "comment", "Rabatt [%]" }, { "head", "Rabatt [%]" }, { "type_name", "double" } } );
-      res.l_field_prop.Add( cn_GERAETE, new Dictionary<string, object>() { { "max_len", 200 }, { "comment", "Geräte" }, { "head", "Geräte" }, { "type_name", "string" } } );
+      res.l_field_prop.Add( cn_GERAETE, new Dictionary<string, object>() { { "comment", "Geräte (ungleich 0: Einbau in Geräte)" }, { "head", "Geräte (ungleich 0: Einbau in Geräte)" }, { "type_name", "int" } } );
       res.l_lazy = new HashSet<string>();
       res.l_fragment = new HashSet<string>();
       res.modify_calc = modify_calc;
@@ -467,10 +469,10 @@ namespace ns_clarion {
     [Column( Storage = nameof( _RABATT ), DbType = "DOUBLE NOT NULL DEFAULT '0'" )]
     public double RABATT { get => _RABATT; set { if (value == _RABATT) return; _RABATT = value; OnPropertyChanged( cn_RABATT ); } }
 
-    protected string _GERAETE = "";
-    /// <summary> Geräte </summary>
-    [Column( Storage = nameof( _GERAETE ), DbType = "VARCHAR(200) NOT NULL DEFAULT ''" )]
-    public string GERAETE { get => _GERAETE; set { var v = (value ?? "").cut_utf8_bytes( 200 ); if (v == _GERAETE) return; _GERAETE = v; OnPropertyChanged( cn_GERAETE ); } }
+    protected int _GERAETE = 0;
+    /// <summary> Geräte (ungleich 0: Einbau in Geräte) </summary>
+    [Column( Storage = nameof( _GERAETE ), DbType = "INT NOT NULL DEFAULT '0'" )]
+    public int GERAETE { get => _GERAETE; set { if (value == _GERAETE) return; _GERAETE = value; OnPropertyChanged( cn_GERAETE ); } }
     #endregion
 
     public override void copy_from( object src0 ) {
@@ -531,7 +533,7 @@ namespace ns_clarion {
           case cn_ORT: ORT = (string)value; break;
           case cn_LAND: LAND = (string)value; break;
           case cn_RABATT: RABATT = Convert.ToDouble( value ); break;
-          case cn_GERAETE: GERAETE = (string)value; break;
+          case cn_GERAETE: GERAETE = Convert.ToInt32( value ); break;
           default: base[ field_name ] = value; break;
         }
       }
@@ -553,7 +555,7 @@ namespace ns_clarion {
         case cn_ORT: _ORT = get_string( o ); break;
         case cn_LAND: _LAND = get_string( o ); break;
         case cn_RABATT: _RABATT = Convert.ToDouble( o ); break;
-        case cn_GERAETE: _GERAETE = get_string( o ); break;
+        case cn_GERAETE: _GERAETE = Convert.ToInt32( o ); break;
         default: base.odbc2obj( field_name, o ); break;
       }
     }

@@ -80,4 +80,12 @@ namespace ns_wt20 {
         }
     }
   }
+
+  /// <summary> a text shown in a list (frm_select) for the object it stands for </summary>
+  public class to_string_wrapper {
+    public string Value { get; set; } = "";
+    public object Tag { get; set; }
+
+    public override string ToString() => Value;
+  }
 }
