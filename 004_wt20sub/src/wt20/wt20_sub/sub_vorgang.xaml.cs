@@ -17,6 +17,7 @@ using Microsoft.Win32;
 using fastJSON;
 using Path = System.IO.Path;
 using join = System.IO.Path;
+using HorizontalAlignment = System.Windows.HorizontalAlignment;
 
 namespace ns_wt20
    {
