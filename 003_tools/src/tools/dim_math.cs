@@ -187,7 +187,7 @@ namespace ns_tools {
 		#region formatting
 		public string xformat_dim(string unit, string fmt) { return Dim_tools.xformat_dim(this, unit, fmt); }
 		public string xformat_dim(Dim unit, string unit_text, string fmt) { return Dim_tools.xformat_dim(this, unit, unit_text, fmt); }
-		public string format_mm(string fmt) { return Dim_tools.format_mm(this, fmt); }
+		public string format_mm(string fmt = "G") { return Dim_tools.format_mm(this, fmt); }
 		public string xformat_mm(string fmt) { return Dim_tools.xformat_mm(this, fmt); }
 		public string xformat_celsius(string fmt) { return Dim_tools.xformat_celsius(this, fmt); }
 		public string format_currency() { return Dim_tools.format_currency(this); }
@@ -211,6 +211,14 @@ namespace ns_tools {
 		public override string ToString() {
 			return v.ToString("G", CultureInfo.InvariantCulture) + unit_text();
 		}
+
+		/// <summary> the value in SI base units in the number format fmt, with its unit </summary>
+		public string ToString(string fmt) {
+			return v.ToString(fmt, CultureInfo.InvariantCulture) + unit_text();
+		}
+
+		/// <summary> the value in SI base units as ts_tools.format_print writes a number (for quotients that have no unit left) </summary>
+		public string format_print(string fmt = "G") { return ts_tools.format_print(v, fmt); }
 		#endregion
 
 		#region comparing

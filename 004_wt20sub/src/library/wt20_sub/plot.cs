@@ -14,6 +14,8 @@ using static ns_wpf_ex.ts_wpf_tools;
 using OxyPlot.Axes;
 using OxyPlot.Series;
 using OxyPlot;
+using HorizontalAlignment = System.Windows.HorizontalAlignment;
+using VerticalAlignment = System.Windows.VerticalAlignment;
 
 public class to_plot_window
     {
