@@ -58,7 +58,7 @@ public class frm_price_details : WindowEx, ti_transfer_data<to_prices>
 
 	static LabelEx label(string text, bool bold=false, bool right=false)
 	{
-		var l=new LabelEx() { Content=text, Padding=new Thickness(1) };
+		var l=new LabelEx() { Content=ts_wpf_tools.no_hotkeys(text), Padding=new Thickness(1) };
 		if (bold) l.FontWeight=FontWeights.Bold;
 		if (right) l.HorizontalAlignment=HorizontalAlignment.Right;
 		return l;
@@ -101,7 +101,7 @@ public class frm_price_details : WindowEx, ti_transfer_data<to_prices>
 		l_chk_active.Clear();
 		foreach (var extra in prices.l_extra_prices)
 		{
-			var chk=new CheckBoxEx() { Content=extra.title, IsChecked=extra.active, ToolTip=extra.category };
+			var chk=new CheckBoxEx() { Content=ts_wpf_tools.no_hotkeys(extra.title), IsChecked=extra.active, ToolTip=extra.category };
 			l_chk_active.Add(chk);
 			add_row(chk, "", extra.value==null ? "" : extra.value.undim(extra.dim).format_print("0.00")+Dim_tools.attach_dim(extra.dim));
 		}
