@@ -273,6 +273,12 @@ namespace ns_tools
         {
             d[key] = value;
         }
+        /// <summary> a value that may be missing: only a given one is stored </summary>
+        public static void set_dict(Dictionary<string, object> d, string key, double? value)
+        {
+            if (value != null)
+                d[key] = value.Value;
+        }
         public static void set_dict(Dictionary<string, object> d, string key, string value)
         {
             d[key] = value;

@@ -174,6 +174,7 @@ namespace ns_tools {
 		#region tests
 		public bool is_zero() { return v == 0; }
 		public bool IsNormal() { return !double.IsInfinity(v) && !double.IsNaN(v); }
+		public bool IsNaN() { return double.IsNaN(v); }
 		public int sgn() { return Math.Sign(v); }
 		public Dim abs() { return new Dim(Math.Abs(v), e); }
 		public Dim pow2() { return this * this; }

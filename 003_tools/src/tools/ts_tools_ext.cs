@@ -38,6 +38,7 @@ namespace ns_tools {
 		public static void set_dict(this Dictionary<string, object> d, string key, long value) => ts_tools.set_dict(d, key, value);
 		public static void set_dict(this Dictionary<string, object> d, string key, ulong value) => ts_tools.set_dict(d, key, value);
 		public static void set_dict(this Dictionary<string, object> d, string key, double value) => ts_tools.set_dict(d, key, value);
+		public static void set_dict(this Dictionary<string, object> d, string key, double? value) => ts_tools.set_dict(d, key, value);
 		public static void set_dict(this Dictionary<string, object> d, string key, string value) => ts_tools.set_dict(d, key, value);
 		public static void set_dict(this Dictionary<string, object> d, string key, DateTime value) => ts_tools.set_dict(d, key, value);
 		public static void set_dict(this Dictionary<string, object> d, string key, tr_angle value) => ts_tools.set_dict(d, key, value);
@@ -96,6 +97,7 @@ namespace ns_tools {
 		public static string[] split_ln(this string s) => ts_tools.split_ln(s);
 		public static string[] split(this string s, string sep) => ts_tools.split(s, sep);
 		public static bool IsNullOrWhiteSpace(this string s) => ts_tools.IsNullOrWhiteSpace(s);
+		public static bool is_null_or_empty(this string s) => ts_tools.IsNullOrEmpty(s);
 		public static string if_s0(this string s) => ts_tools.if_s0(s);
 		public static string if_s0(this string s, string alt) => ts_tools.if_s0(s, alt);
 		public static string if_s0(this string s, params string[] alt) => ts_tools.if_s0(s, alt);

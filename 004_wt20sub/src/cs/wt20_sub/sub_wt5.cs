@@ -146,6 +146,8 @@ namespace ns_wt20
             public sub_wt5 sub;
             public List<to_data_tw_dim1_bound> l_result;
             public ns_clarion.to_lamelle special;
+            /// <summary> number of steps of the design (one per fin pitch), shown by the progress window </summary>
+            public int odo_steps { set => set_odo_steps(value); }
             public override void action()
             {
                 l_result = sub.calc_geo_selection(this, special);

@@ -454,7 +454,7 @@ namespace ns_wt20 {
             var delta_T = c_0 * (betrp.med_temp_ein - betrp.med_temp_aus);
             var m_dot_K = Dim_tools.abs(P / delta_T);
             var med_volstrom = m_dot_K / to_tw_dim1.Dichte_K(betrp.med, betrp.med_konz, betrp.med_temp_ein);
-            var delta_temp = (Dim)Math.Max(Math.Abs(betrp.med_temp_ein - betrp.med_temp_aus), Math.Abs(betrp.luft_temp_ein - betrp.luft_temp_aus));
+            var delta_temp = Dim_tools.max(Dim_tools.abs(betrp.med_temp_ein - betrp.med_temp_aus), Dim_tools.abs(betrp.luft_temp_ein - betrp.luft_temp_aus));
             to_range_set_s32 rr_set;
             if (geo.RR_fixed) {
                 rr_set = new to_range_set_s32();
@@ -505,7 +505,7 @@ namespace ns_wt20 {
             var m_dot_K = Dim_tools.abs(P / delta_T);
             var V_dot_K = m_dot_K / to_tw_dim1.Dichte_K(betrp.med, betrp.med_konz, betrp.med_temp_ein);
             var sam_obj1 = choose_sammler(V_dot_K);
-            var delta_temp = (Dim)Math.Max(Math.Abs(betrp.med_temp_ein - betrp.med_temp_aus), Math.Abs(betrp.luft_temp_ein - betrp.luft_temp_aus));
+            var delta_temp = Dim_tools.max(Dim_tools.abs(betrp.med_temp_ein - betrp.med_temp_aus), Dim_tools.abs(betrp.luft_temp_ein - betrp.luft_temp_aus));
             var kreise = geo.Kreise;
             if (!geo.Kreise_fixed && !betrp.nachrechnung) {
                 var FLA_rohr = 0.25 * Math.PI * geo.rohr_idia * geo.rohr_idia;
