@@ -1,6 +1,6 @@
 -- hwtdb: tables of the record classes of 002 (their own CREATE TABLE texts) and the master data WT20 needs to calculate:
 -- air/water/steam functions (q_functions), heat-transfer media (medium), materials (material1), header tubes (q_collector3), strings (q_strings);
--- and the tables of the WT20 program (004) with the rows needed to try its jobs: clerk, customers, contacts, snippets, core tubes, fins, coatings, fittings, fouling, unit sizes.
+-- and the tables of the WT20 program (004) with the rows needed to try its jobs: clerk, customers, contacts, snippets, core tubes, fins, coatings, fittings, articles (prices per kg), fouling, unit sizes.
 -- Load: mariadb hwtdb < db/hwtdb.sql   (repeatable: the tables are created if missing, the rows below replace those with the same key)
 SET NAMES utf8mb4;
 
@@ -142,21 +142,21 @@ celsius(-6.35043 + c*(5.55208 + c*(-61.0841)))', 30, 100);
 
 DELETE FROM `material1` WHERE `key` IN ('Cu', 'Al', 'Fe', 'FeZn');
 INSERT INTO `material1` (`key`, `zwtkey`, `name`, `short_name`, `density`, `heat_cond`, `cp`, `comment`, `use_tube`, `use_coll`, `use_frame`, `use_fin`, `use_fitting`, `active`, `lam_art_idx`, `lam_art_id`, `lam_verschnitt`, `rah_art_idx`, `rah_art_id`, `rah_verschnitt`) VALUES
-('Cu', '', 'Kupfer', 'Cu', 8933, 401, 385, 'Kupfer (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1. Rohrwerkstoff Cu-DHP leitet etwas schlechter.', 1, 1, 0, 1, 1, 1, '', '', 0, '', '', 0),
-('Al', '', 'Aluminium', 'Al', 2702, 237, 903, 'Aluminium (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 0, 0, 1, 1, 0, 1, '', '', 0, '', '', 0),
-('Fe', '', 'Stahl', 'St', 7854, 60.5, 434, 'unlegierter Stahl (C-Stahl, Mn ≤ 1 %, Si ≤ 0,1 %); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 1, 1, 1, 1, 1, 1, '', '', 0, '', '', 0),
-('FeZn', '', 'Stahl verzinkt', 'St verz.', 7854, 60.5, 434, 'verzinktes Stahlblech: Werte des Grundwerkstoffs unlegierter Stahl (Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1), die dünne Zinkschicht ist vernachlässigt.', 0, 0, 1, 0, 0, 1, '', '', 0, '', '', 0);
+('Cu', '', 'Kupfer', 'Cu', 8933, 401, 385, 'Kupfer (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1. Rohrwerkstoff Cu-DHP leitet etwas schlechter.', 1, 1, 0, 1, 1, 1, '0', '2002', 8, '', '', 0),
+('Al', '', 'Aluminium', 'Al', 2702, 237, 903, 'Aluminium (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 0, 0, 1, 1, 0, 1, '0', '2001', 8, '0', '3002', 10),
+('Fe', '', 'Stahl', 'St', 7854, 60.5, 434, 'unlegierter Stahl (C-Stahl, Mn ≤ 1 %, Si ≤ 0,1 %); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 1, 1, 1, 1, 1, 1, '', '', 0, '0', '3003', 10),
+('FeZn', '', 'Stahl verzinkt', 'St verz.', 7854, 60.5, 434, 'verzinktes Stahlblech: Werte des Grundwerkstoffs unlegierter Stahl (Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1), die dünne Zinkschicht ist vernachlässigt.', 0, 0, 1, 0, 0, 1, '', '', 0, '0', '3001', 10);
 
 DELETE FROM `q_collector3` WHERE `key` IN ('Cu28', 'Cu35', 'Cu42', 'Cu54', 'Cu76', 'Cu89');
 INSERT INTO `q_collector3` (`key`, `name`, `mat_key`, `remarks`, `diameter`, `nenndurchmesser`, `thickness`, `zurollzuschlag`, `art_idx`, `art_id`, `active`) VALUES
-('Cu28', 'Cu-Rohr 28 x 1,0', 'Cu', 'Kupferrohr nach EN 1057', 28, 'DN 25', 1.0, 0, '', '', 1),
-('Cu35', 'Cu-Rohr 35 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 35, 'DN 32', 1.2, 0, '', '', 1),
-('Cu42', 'Cu-Rohr 42 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 42, 'DN 40', 1.2, 0, '', '', 1),
-('Cu54', 'Cu-Rohr 54 x 1,5', 'Cu', 'Kupferrohr nach EN 1057', 54, 'DN 50', 1.5, 0, '', '', 1),
-('Cu76', 'Cu-Rohr 76,1 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 76.1, 'DN 65', 2.0, 0, '', '', 1),
-('Cu89', 'Cu-Rohr 88,9 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 88.9, 'DN 80', 2.0, 0, '', '', 1);
+('Cu28', 'Cu-Rohr 28 x 1,0', 'Cu', 'Kupferrohr nach EN 1057', 28, 'DN 25', 1.0, 0, '0', '1001', 1),
+('Cu35', 'Cu-Rohr 35 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 35, 'DN 32', 1.2, 0, '0', '1001', 1),
+('Cu42', 'Cu-Rohr 42 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 42, 'DN 40', 1.2, 0, '0', '1001', 1),
+('Cu54', 'Cu-Rohr 54 x 1,5', 'Cu', 'Kupferrohr nach EN 1057', 54, 'DN 50', 1.5, 0, '0', '1001', 1),
+('Cu76', 'Cu-Rohr 76,1 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 76.1, 'DN 65', 2.0, 0, '0', '1001', 1),
+('Cu89', 'Cu-Rohr 88,9 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 88.9, 'DN 80', 2.0, 0, '0', '1001', 1);
 
-DELETE FROM `q_strings` WHERE `key` IN ('rr', 'lam_abst', 'auto_lam', 'anrede_general', 'anrede_neutral', 'anrede_male', 'anrede_female', 'wrg-std 1');
+DELETE FROM `q_strings` WHERE `key` IN ('rr', 'lam_abst', 'auto_lam', 'anrede_general', 'anrede_neutral', 'anrede_male', 'anrede_female', 'wrg-std 1', 'kalkulation9');
 INSERT INTO `q_strings` (`key`, `name`, `description`, `comments`, `content`) VALUES
 ('rr', 'Rohrreihen', 'erlaubte Rohrreihenzahlen', 'Bereiche a..b und einzelne Zahlen, mit Semikolon getrennt; wird mit dem Bereich der Rechenoptionen geschnitten.', '1..6;8;10;12;14;16'),
 ('lam_abst', 'Lamellendicken', 'angebotene Lamellendicken in mm', 'Zahlen in mm, mit Semikolon getrennt (Auswahlliste Lamellenstärke).', '0.12; 0.18'),
@@ -165,7 +165,62 @@ INSERT INTO `q_strings` (`key`, `name`, `description`, `comments`, `content`) VA
 ('anrede_neutral', 'Anrede neutral', 'Anrede, wenn das Geschlecht unbekannt ist', 'Der Name wird angehängt.', 'Guten Tag,'),
 ('anrede_male', 'Anrede Herr', 'Anrede eines Ansprechpartners', 'Der Name wird angehängt.', 'Sehr geehrter Herr'),
 ('anrede_female', 'Anrede Frau', 'Anrede einer Ansprechpartnerin', 'Der Name wird angehängt.', 'Sehr geehrte Frau'),
-('wrg-std 1', 'WRG-Standardbetriebspunkte', 'Eintrittstemperaturen für die Wärmerückgewinnung', 'JSON: Name → {"ZTLE.temp": Zuluft-Eintritt [°C], "ATLE.temp": Abluft-Eintritt [°C], optional "…absfeu" [g/kg]}. EN 308: Prüfbedingung trocken, Außenluft 5 °C, Abluft 25 °C.', '{"EN 308": {"ZTLE.temp": 5, "ATLE.temp": 25}}');
+('wrg-std 1', 'WRG-Standardbetriebspunkte', 'Eintrittstemperaturen für die Wärmerückgewinnung', 'JSON: Name → {"ZTLE.temp": Zuluft-Eintritt [°C], "ATLE.temp": Abluft-Eintritt [°C], optional "…absfeu" [g/kg]}. EN 308: Prüfbedingung trocken, Außenluft 5 °C, Abluft 25 °C.', '{"EN 308": {"ZTLE.temp": 5, "ATLE.temp": 25}}'),
+('kalkulation9', 'Kalkulation WT', 'Gewichte und Preis eines Wärmetauschers', 'Zeile für Zeile von to_geo_wt5.calc_prices gerechnet, über die Variablen von calc_prices_setup (Geometrie, Rohr, Sammler, Lamelle, Materialien, Anschluss, Rabatt des Kunden in %) und artikel_preis(Nr) der Tabelle artikel; calc_prices_store liest rohr_*, sam_gesamt_*, lam_*, rah_*, ansch_*, sum_gew und Endpreis_Kunde.', '// === Kernrohre
+rohr_anz := RR * (RH - RH_frei)
+rohr_länge := rohr_anz * LB
+rohr_gew := rohr_länge * rohr_querschnitt * rohr_dichte
+rohr_price := rohr_gew * rohr_price_per_kg + rohr_länge * rohr_price_per_m
+
+// === Sammler (Vor- und Rücklauf)
+sam_netto_länge := HB * (1 - 1 / Kreise)
+sam_länge := ansch_länge + sam_netto_länge
+sam_querschnitt := pi / 4 * (pow2(sam_diameter) - pow2(sam_diameter_inner))
+sam_gew := sam_länge * sam_querschnitt * sam_dichte
+sam_gesamt_gew := sam_anz * sam_gew
+sam_gesamt_price := sam_anz * (sam_gew * sam_price_per_kg + sam_länge * sam_price_per_m)
+
+// === Lamellen
+lam_t := RR * raster_t
+lam_h := HB
+lam_stärke := lam_staerke
+lam_count := LB / lam_abst
+lam_x := lam_count * lam_stärke * lam_dichte
+lam_gew_netto := (lam_t * lam_h - rohr_anz * stanz_area) * lam_x  // ohne die Stanzlöcher der Rohre
+lam_price := lam_gew_netto * lam_price_per_kg / (1 - lam_verschnitt)
+lam_gew := lam_gew_netto
+
+// === Bleche (Rahmen, Abdeckblech, Mittenverstärkung)
+rah_t := max(bautiefe; lam_t + 2 * 5 * mm)  // mindestens die berippte Tiefe mit dem Lamellenüberstand
+rah_b := LB + rah_l + rah_r  // Gesamtbreite über Rahmen
+rah_h := HB + rah_o + rah_u  // Gesamthöhe
+rah_stärke := rah_staerke
+rah_kante := rah_t + doppelte_abkantung * 2
+rah_f_o := iff(is_zero(LB); 0 * mm2; (rah_o * 2 + rah_kante) * rah_b)
+rah_f_u := iff(is_zero(LB); 0 * mm2; (rah_u * 2 + rah_kante) * rah_b)
+rah_f_l := iff(is_zero(HB); 0 * mm2; (rah_l * 2 + rah_kante) * rah_h)
+rah_f_r := iff(is_zero(HB); 0 * mm2; (rah_r * 2 + rah_kante) * rah_h)
+abd_1 := rah_l  // über den linken Rahmen
+abd := abd_1 + abdeckblech_breite
+abdeckblech_f := rah_h * abd  // die Höhe des Abdeckblechs enthält die Rahmen oben und unten
+mvst_count := mittenvst_count  // Mittenverstärkungen
+mvst := HB * rah_t
+rah_f := rah_f_o + rah_f_u + rah_f_l + rah_f_r
+rah_gew := rah_stärke * rah_dichte * (rah_f + abdeckblech_f * abdeckblech_count + mvst * mvst_count)
+rah_price := rah_gew * rah_price_per_kg / (1 - rah_verschnitt)
+
+// === Anschlüsse
+ansch_gew := anz_ansch * fit_weight
+ansch_price := anz_ansch * fit_price
+
+// === Summen und Preis
+sum_gew := rohr_gew + sam_gesamt_gew + lam_gew + rah_gew + ansch_gew
+Materialkosten := rohr_price + sam_gesamt_price + lam_price + rah_price + ansch_price
+Fertigungskosten := sum_gew / kg * artikel_preis(9001)  // Artikel 9001: Fertigung je kg
+Herstellkosten := Materialkosten + Fertigungskosten
+Selbstkosten := Herstellkosten * 1.15  // Verwaltungs- und Vertriebsgemeinkosten 15 %
+Listenpreis := Selbstkosten * 2.5  // Listenpreisfaktor
+Endpreis_Kunde := Listenpreis * (1 - kunden_rabatt / 100)  // Rabatt des Kunden in %');
 
 -- WT20 (004): processes, customers, clerks, texts, unit sizes and the master data of the heat exchangers
 DELETE FROM `sachbearbeiter` WHERE `name_short` IN ('MM');
@@ -224,6 +279,16 @@ INSERT INTO `fitting` (`key`, `name`, `kind_key`, `sub_key`, `diameter_insert`, 
 ('AG42', 'Außengewinde R 1 1/4"', 'AG', '1 1/4', 42, 0.31, 11.5),
 ('FL54', 'Flansch DN 50', 'FL', 'DN50', 54, 2.8, 38),
 ('FL76', 'Flansch DN 65', 'FL', 'DN65', 76, 3.9, 49);
+
+DELETE FROM `artikel` WHERE `art_nr` IN (1001, 2001, 2002, 3001, 3002, 3003, 9001);
+INSERT INTO `artikel` (`art_nr`, `name`, `price`) VALUES
+(1001, 'Kupferrohr für Sammler, je kg', 11.8),
+(2001, 'Lamellenband Aluminium, je kg', 6.2),
+(2002, 'Lamellenband Kupfer, je kg', 12.5),
+(3001, 'Stahlblech verzinkt, je kg', 1.9),
+(3002, 'Aluminiumblech, je kg', 5.8),
+(3003, 'Stahlblech, je kg', 1.6),
+(9001, 'Fertigung, je kg Gewicht des Wärmetauschers', 4.5);
 
 DELETE FROM `fouling` WHERE `name` IN ('sauber', 'Wasser, aufbereitet', 'Flusswasser', 'Luft, sauber', 'Luft, staubig');
 INSERT INTO `fouling` (`name`, `innen`, `widerstand`) VALUES

@@ -750,7 +750,7 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
 
     public void calc_extra(ns_tools.to_calc_logger calc_logger, string expr, string comment, bool do_log, int my_line_nr)
     {
-        var grid = (to_calc_extra_grid)calc_logger.extra_obj;
+        var grid = (to_calc_extra_grid)(calc_logger.extra_obj = calc_logger.extra_obj ?? new to_calc_extra_grid()); // made at the first layout line: the price runs without a screen too
         if (ts_tools.strip_start(ref expr, "#header"))
         {
             var param_l = expr.split_paramstr();
@@ -988,7 +988,6 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
     public ns_tools.to_calc_logger calc_prices_setup(int RR, Dim lam_abst, ns_mat_classes.to_dbt_collector sam_obj, ns_clarion.to_vorgang vorgang)
     {
         var calc_logger = new ns_tools.to_calc_logger();
-        calc_logger.extra_obj = new to_calc_extra_grid();
         calc_logger.f_calc_extra = calc_extra;
         if (calc_logger.o_calc.local_dict == null)
             calc_logger.o_calc.local_dict = new Dictionary<string, to_calc.tle_calc>();
