@@ -530,10 +530,10 @@ namespace ns_wt20 {
 			}
 		}
 
-		public void add_hrule(double x1, double x2, double y, Brush br,
-		double thickness) {
+		public void add_hrule(double x1 = 0, double x2 = page_width, double y = 2, Brush br = null,
+		double thickness = 0.5) {
 			var tb = new Line();
-			tb.Stroke = br;
+			tb.Stroke = br ?? Brushes.Black;
 			tb.X1 = ip_xpos + x1;
 			tb.X2 = ip_xpos + x1 + x2;
 			ip_ypos += y;
@@ -636,7 +636,7 @@ namespace ns_wt20 {
 			pagenumber++;
 		}
 
-		public void print_watermark(string text, double pos_y) {
+		public void print_watermark(string text, double pos_y = 410) {
 			var watermark_txt = new TextBlock();
 			watermark_txt.TextAlignment = TextAlignment.Center;
 			watermark_txt.FontFamily = new FontFamily(FF[(int) tq_ff.sans]);
