@@ -98,7 +98,7 @@ namespace ns_wt20
                 if (i1 < text.Length && text[i1] == '$')
                 {
                     sb.Append("$");
-                    i0 = i1;
+                    i0 = i1 + 1;
                     i1++;
                     continue;
                 }
