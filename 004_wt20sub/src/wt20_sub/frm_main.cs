@@ -115,8 +115,14 @@ namespace ns_wt20
 			add(m_opt, "_Sachbearbeiter...", () =>
 			{
 				frm_login.change_sabe(true);
+				ts_wt_main.save_settings();
 				ts_wt_main.set_login_filter();
 			});
+
+			var m_tools = add(mnu, "_Werkzeuge");
+			add(m_tools, "_Luftseitiger Druckverlust...", () => new frm_luft_dp { Owner = this }.Show());
+			add(m_tools, "_WRG (Luftkühler)...", () => new frm_wrg { Owner = this }.Show());
+			add(m_tools, "WRG-_Designer (WT Wasser/Sole)...", () => new frm_wrg1 { Owner = this }.Show());
 		}
 
 		/// <summary> the tables that the program keeps: its records and the master data of the calculations </summary>
