@@ -52,7 +52,7 @@ namespace ns_tools {
 		no, never, is_as, tq_false = no, as_is = no, is_not = never, tq_true = is_as,
 	}
 
-	/// <summary> the result of a dialog; the affirmative answers OK and Yes are one value; MB1 is the first extra button of a message box </summary>
+	/// <summary> the result of a dialog; the affirmative answers OK, Yes and MB1 (the first button of a message box or dialog) are one value </summary>
 	public enum ModalResult {
 		NotSet = -1,
 		None = 0,
@@ -68,7 +68,7 @@ namespace ns_tools {
 		Save = 8,
 		delete = 9,
 		copy = 10,
-		MB1 = 11,
+		MB1 = OK,
 	}
 
 	/// <summary> when an extra result of the price script asks the user </summary>

@@ -140,5 +140,11 @@ namespace ns_tools {
 			l.Clear();
 			l.AddRange(a);
 		}
+
+		/// <summary> hands x to f and returns x: x?.With(it => { it.a = ...; it.b = ...; }) sets several members of x </summary>
+		public static T With<T>(this T x, Action<T> f) {
+			f(x);
+			return x;
+		}
 	}
 }
