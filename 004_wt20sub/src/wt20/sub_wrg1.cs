@@ -42,7 +42,7 @@ namespace ns_wt20
         internal StackPanelEx pnl_btn;
 
         public static ns_tools.Dim mix_media(ns_tools.Dim T1, ns_tools.Dim T2, double prop,
-            to_medium med, double konz)
+            to_medium med = null, double konz = 0)
         {
             Dim Tauf = ts_tools.proportional_add(T1, T2, (Dim)(1 - prop), (Dim)prop);
             if (med != null && ts_tools.abs(prop) > 1E-6 && ts_tools.abs(1 - prop) > 1E-6)
@@ -448,6 +448,8 @@ namespace ns_wt20
                     pnl_btn.Children.Add(btn_sim);
                     ButtonEx btnfrisch = make_btn("WT auffrischen", load_wt_all_Click);
                     pnl_btn.Children.Add(btnfrisch);
+                    pnl_btn.Children.Add(make_btn("10 Schritte", btn_calc_10_Click));
+                    pnl_btn.Children.Add(make_btn("Schätzen", btn_estimate_Click));
                     ButtonEx btn1 = make_btn("Schema laden", (load_schema));
                     pnl_btn.Children.Add(btn1);
                     btn_sim.Focus();

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using static ns_mat_classes.ts_mat_functions;
-using static ns_tools.ts_tools.tq_msg_box_button;
 using static ns_tools.ts_ui_tools;
 
 namespace ns_wt20

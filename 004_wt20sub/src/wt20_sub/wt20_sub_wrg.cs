@@ -302,7 +302,7 @@ namespace ns_wt20
             }
 
             public override void display2() {
-                (control as DimUpDown).IsEnabled = head.editmode != ea_editmode.run;
+                (control as DimUpDown).IsEnabled = head.editmode != tq_wrg_mode.simulate;
             }
 
             private void set_edt_props() {

@@ -27,10 +27,10 @@ namespace ns_wt20
       {
         betrp.nachrechnung = true;
 
-        to_tw_dim1.WT_Daten         d;
-        to_tw_dim1.Randbedingungen  b;
+        to_tw_dim1.WT_Daten         d = new to_tw_dim1.WT_Daten();
+        to_tw_dim1.Randbedingungen  b = new to_tw_dim1.Randbedingungen();
 
-        sub_wt5.extract_tw_dim(wt_element.geo, betrp, out d, out b, wt_element.geo.RR, wt_element.geo.lam_teil,
+        sub_wt5.extract_tw_dim(wt_element.geo, betrp, ref d, ref b, wt_element.geo.RR, wt_element.geo.lam_teil,
           wt_element.geo.Kreise
           ,null);
         d.f_report_calc = thread.signal_message;
@@ -75,14 +75,14 @@ namespace ns_wt20
             else {
               d.Segmentfaktor_min    = 0;    // HEM-Faktor=1 i.d. WT_Nachrechnung
               d                      = to_tw_dim1.WT_Nachrechnung(d, b);
-              delta_grad_Ungen   = ts_tools.Dim_tools.dim2r((d.RR[d.Anz_Segmente].t_L2 - b.theta_LE) / (b.theta_KE - b.theta_LE));
+              delta_grad_Ungen   = Dim_tools.dim2r((d.RR[d.Anz_Segmente].t_L2 - b.theta_LE) / (b.theta_KE - b.theta_LE));
             }
 
             //Fremdenergie
             if (!Fremdenergie) break;
 
             iCount2++;
-          } while ((iCount2 <= 100) && (ts_tools.Dim_tools.abs(d.RR[d.Anz_Segmente].t_L2 - theta_ZU_SOLL) >= 0.05 * Dim.K));
+          } while ((iCount2 <= 100) && (Dim_tools.abs(d.RR[d.Anz_Segmente].t_L2 - theta_ZU_SOLL) >= 0.05 * Dim.K));
 
           to_tw_dim1.Rohrreihendaten reihe = d.RR[d.Anz_Segmente];
           m_med_mix = mix_media(reihe.t_K1, reihe.t_K2, 1 - delta_grad, b.med, b.Konz);
@@ -92,7 +92,7 @@ namespace ns_wt20
           else grad_max = delta_grad;
 
         }
-        while (!(ts_tools.Dim_tools.abs(m_med_mix - theta_K_mix_Soll) < 0.05 * Dim.K));
+        while (!(Dim_tools.abs(m_med_mix - theta_K_mix_Soll) < 0.05 * Dim.K));
 
         KVS_Q_dot_PWT            = BypassZU * to_tw_dim1.Wärmekapazität_K(b.med, b.Konz, b.theta_KE) * (th_KE1 - th_KE2);
         res_mix.med_temp     = mix_media(xmed_extra.med_temp, th_KE1, delta_grad, b.med, b.Konz);

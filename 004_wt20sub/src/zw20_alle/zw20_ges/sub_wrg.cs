@@ -227,14 +227,14 @@ namespace ns_wt20{
     }
 
     //_________________________
-    public void add_dim( tq_expand_level level, string description, string name, Func<Dim> get_dim, string dim, string format, Action<Dim> set_dim = null) {
+    public void add_dim( tq_expand_level level, string description, string name, Func<Dim> get_dim, string dim, string format = "", Action<Dim> setter = null) {
       d_var.Add( name
         ,new to_expand_var{ level = level
           ,description = description
           ,dim = dim
           ,format = format
           ,get_dim = get_dim
-          ,set_dim = set_dim
+          ,set_dim = setter
           ,get_string = (dm, fmt) => { 
             try {
               var str = Dim_tools.xformat_dim( get_dim(), if_s0( dm, dim), if_s0( fmt, format));

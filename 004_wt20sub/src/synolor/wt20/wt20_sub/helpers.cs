@@ -372,7 +372,7 @@ namespace ns_wt20
         private void element_LostMouseCapture (Object sender, MouseEventArgs e, to_element_ element)
         { if (act != null)
             if ((release != tq_mouse_release.regular))
-            {  Vector delta = start - this.delta;
+            {  Vector delta = start - sub_wrg.delta;
                act.Margin = new Thickness(delta.X, delta.Y, 0, 0);               
                release    = tq_mouse_release.cancelled;
             }
@@ -467,7 +467,7 @@ namespace ns_wt20
         #endregion
         public void edit_image ()
         { to_wrg_image bak = new to_wrg_image 
-              { usage  = schema_bak.usage
+              { usage  = schema_bak.usage.s2i()
               , name   = schema_bak.name 
               , comment= schema_bak.comment
               , terminate     = schema_bak.terminate
@@ -479,7 +479,7 @@ namespace ns_wt20
               , svg_content = schema_bak.svg_content
               };
            if (ts_wpf_tools.edit<frm_wrg_image, to_wrg_image>(null, ref bak, frm => frm.edt_terminate.f_supply_menu += supply_menu_var_fn) == ModalResult.OK)
-           { schema_bak.usage     = bak.usage;
+           { schema_bak.usage     = bak.usage.ToString();
              element_raster       = bak.raster;
              schema_bak.name      = bak.name;
              schema_bak.comment   = bak.comment;

@@ -28,6 +28,8 @@ namespace ns_wt20 {
       public static void add_var(Dictionary<to_function_signature, to_function_signature> d, string name, object fn) {
         var x = new to_function_signature { name = name, nr_par = 0, f = fn };
         d[x] = x;
+        var p = new to_function_signature { name = "%" + name, nr_par = 0, f = fn }; // the form %id.var() that the variable menus insert
+        d[p] = p;
       }
 
       public Dim eval(string s, to_element_ el) {
