@@ -153,7 +153,7 @@ namespace ns_wt20
             
             cmbx.Items.Clear();
 
-            to_kernrohr rohr = geo.rohr_obj;
+            to_kernrohr rohr = (cmb_rohr.SelectedValue as ComboBoxItem)?.Tag as to_kernrohr;
             if (rohr != null)
             {
                 foreach (var lam in ts_wt_main.l_lamelle)
@@ -167,7 +167,7 @@ namespace ns_wt20
 
         private void cmb_rohr_DropDownClosed(object sender, EventArgs e)
         {
-            var obj = geo.rohr_obj;
+            var obj = (cmb_rohr.SelectedValue as ComboBoxItem)?.Tag as to_kernrohr;
             if (obj == null || obj.key == "")
             {
                 obj = ts_tools.create_object<to_kernrohr>();
@@ -188,7 +188,7 @@ namespace ns_wt20
 
         private void cmb_lamelle_DropDownClosed(object sender, EventArgs e)
         {
-            var obj = geo.lamelle_obj;
+            var obj = (cmb_lamelle.SelectedValue as ComboBoxItem)?.Tag as to_lamelle;
             if (obj == null || obj.key == "")
             {
                 obj = ts_tools.create_object<to_lamelle>();
