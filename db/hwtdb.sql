@@ -1,6 +1,6 @@
 -- hwtdb: tables of the record classes of 002 (their own CREATE TABLE texts) and the master data WT20 needs to calculate:
 -- air/water/steam functions (q_functions), heat-transfer media (medium), materials (material1), header tubes (q_collector3), strings (q_strings);
--- and the tables of the WT20 program (004) with the rows needed to try its jobs: clerk, customers, contacts, snippets, core tubes, fins, coatings, fittings, fouling, unit sizes, WRG schemas (the four installation drawings of the size dialog, one heat-recovery loop).
+-- and the tables of the WT20 program (004) with the rows needed to try its jobs: clerk, customers, contacts, snippets, core tubes, fins, coatings, fittings, articles (prices per kg), fouling, unit sizes, WRG schemas (the four installation drawings of the size dialog, one heat-recovery loop).
 -- Load: mariadb hwtdb < db/hwtdb.sql   (repeatable: the tables are created if missing, the rows below replace those with the same key)
 SET NAMES utf8mb4;
 
@@ -22,7 +22,7 @@ CREATE TABLE IF NOT EXISTS `q_flansch` (`id` INT UNSIGNED NOT NULL AUTO_INCREMEN
 CREATE TABLE IF NOT EXISTS `collector` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `key` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'Schlüssel für Sammlerrohr', `manufacturer_key` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Herstellerschlüssel', `roh_mat_key` VARCHAR(10) NOT NULL DEFAULT '' COMMENT '=> to_mat material', `thickness` DOUBLE NOT NULL DEFAULT '0' COMMENT '[m] Rohrwandstärke [m]', `diameter` DOUBLE NOT NULL DEFAULT '0' COMMENT '[m] Außendurchmesser [m]', `roughness_rel` DOUBLE NOT NULL DEFAULT '0' COMMENT 'relative Rauhigkeit', `price_per_m` DOUBLE NOT NULL DEFAULT '0' COMMENT '[currency/m] Selbstkostenpreis pro Meter', `comment` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Kommentar', `active` BIT(1) NOT NULL DEFAULT b'0' COMMENT 'benutzbar', UNIQUE INDEX `id` (`id`)) COMMENT='Sammlerrohrtypen';
 CREATE TABLE IF NOT EXISTS `manufacturer` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `key` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Herstellerschlüssel', `name` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Herstellername', `adr1` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Adresse 1', `adr2` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Adresse 2', `adr3` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Adresse 3', `adr4` VARCHAR(30) NOT NULL DEFAULT '' COMMENT 'Adresse 4', `comment` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Kommentar', `active` BIT(1) NOT NULL DEFAULT b'0' COMMENT 'benutzbar', UNIQUE INDEX `id` (`id`)) COMMENT='Hersteller';
 CREATE TABLE IF NOT EXISTS `vorgang` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `name` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Name des Vorgangs', `kundenprojekt` VARCHAR(120) NOT NULL DEFAULT '' COMMENT 'Projekt des Kunden', `sachbearbeiter` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Sachbearbeiter', `angelegt` DATETIME NOT NULL DEFAULT '2000-01-01 00:00:00' COMMENT 'angelegt am', `angebotsdatum` DATETIME NOT NULL DEFAULT '2000-01-01 00:00:00' COMMENT 'Angebotsdatum', `ihr_zeichen` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Ihr Zeichen', `unser_zeichen` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Unser Zeichen', `anrede` VARCHAR(160) NOT NULL DEFAULT '' COMMENT 'Anrede', `anschreiben` TEXT NOT NULL COMMENT 'Anschreiben', `comment` VARCHAR(200) NOT NULL DEFAULT '' COMMENT 'Info', `remarks` TEXT NOT NULL COMMENT 'Bemerkungen', `kunde_data` TEXT NOT NULL COMMENT 'Kunde (JSON)', `ans_data` TEXT NOT NULL COMMENT 'Ansprechpartner (JSON)', `pos_tree_json` MEDIUMTEXT NOT NULL COMMENT 'Positionsbaum (JSON)', UNIQUE INDEX `id` (`id`)) COMMENT='Vorgang';
-CREATE TABLE IF NOT EXISTS `kun` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `kdnr` INT NOT NULL DEFAULT '0' COMMENT 'Kundennummer', `kdnr_int` INT NOT NULL DEFAULT '0' COMMENT 'interne Kundennummer', `name` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Name', `bezeich` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Bezeichnung', `partner` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Partner', `einkauf` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Einkauf (Ansprechpartner)', `email` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'E-Mail', `telefon` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefon', `telefax` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefax', `strasse` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Straße', `plz` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'PLZ', `ort` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Ort', `land` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Land', `rabatt` DOUBLE NOT NULL DEFAULT '0' COMMENT 'Rabatt [%]', `geraete` VARCHAR(200) NOT NULL DEFAULT '' COMMENT 'Geräte', UNIQUE INDEX `id` (`id`)) COMMENT='Kunde';
+CREATE TABLE IF NOT EXISTS `kun` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `kdnr` INT NOT NULL DEFAULT '0' COMMENT 'Kundennummer', `kdnr_int` INT NOT NULL DEFAULT '0' COMMENT 'interne Kundennummer', `name` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Name', `bezeich` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Bezeichnung', `partner` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Partner', `einkauf` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Einkauf (Ansprechpartner)', `email` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'E-Mail', `telefon` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefon', `telefax` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefax', `strasse` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Straße', `plz` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'PLZ', `ort` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Ort', `land` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Land', `rabatt` DOUBLE NOT NULL DEFAULT '0' COMMENT 'Rabatt [%]', `geraete` INT NOT NULL DEFAULT '0' COMMENT 'Geräte (ungleich 0: Einbau in Geräte)', UNIQUE INDEX `id` (`id`)) COMMENT='Kunde';
 CREATE TABLE IF NOT EXISTS `ans` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `kdnr` INT NOT NULL DEFAULT '0' COMMENT 'Kundennummer (intern)', `name` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'Name', `email` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'E-Mail', `telefon` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefon', `telefax` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefax', `land` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Land', `plz` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'PLZ', `ort` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Ort', `memo` TEXT NOT NULL COMMENT 'Memo', UNIQUE INDEX `id` (`id`)) COMMENT='Ansprechpartner';
 CREATE TABLE IF NOT EXISTS `sachbearbeiter` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `name` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Name', `name_short` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'Kürzel', `remarks` VARCHAR(200) NOT NULL DEFAULT '' COMMENT 'Bemerkungen', `tel` VARCHAR(40) NOT NULL DEFAULT '' COMMENT 'Telefon', `email` VARCHAR(80) NOT NULL DEFAULT '' COMMENT 'E-Mail', `prefix` VARCHAR(10) NOT NULL DEFAULT '' COMMENT 'Präfix der Vorgänge', `allow_experimental` BIT(1) NOT NULL DEFAULT b'0' COMMENT 'darf Experimentelles sehen', `allow_modify_params` BIT(1) NOT NULL DEFAULT b'0' COMMENT 'darf Spezialparameter ändern', UNIQUE INDEX `id` (`id`)) COMMENT='Sachbearbeiter';
 CREATE TABLE IF NOT EXISTS `snippet` (`id` INT UNSIGNED NOT NULL AUTO_INCREMENT COMMENT 'Unique id', `revision` INT UNSIGNED NOT NULL DEFAULT '0' COMMENT 'Revision counter', `name` VARCHAR(60) NOT NULL DEFAULT '' COMMENT 'Name', `content` TEXT NOT NULL COMMENT 'Inhalt', UNIQUE INDEX `id` (`id`)) COMMENT='Textbaustein';
@@ -142,21 +142,21 @@ celsius(-6.35043 + c*(5.55208 + c*(-61.0841)))', 30, 100);
 
 DELETE FROM `material1` WHERE `key` IN ('Cu', 'Al', 'Fe', 'FeZn');
 INSERT INTO `material1` (`key`, `zwtkey`, `name`, `short_name`, `density`, `heat_cond`, `cp`, `comment`, `use_tube`, `use_coll`, `use_frame`, `use_fin`, `use_fitting`, `active`, `lam_art_idx`, `lam_art_id`, `lam_verschnitt`, `rah_art_idx`, `rah_art_id`, `rah_verschnitt`) VALUES
-('Cu', '', 'Kupfer', 'Cu', 8933, 401, 385, 'Kupfer (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1. Rohrwerkstoff Cu-DHP leitet etwas schlechter.', 1, 1, 0, 1, 1, 1, '', '', 0, '', '', 0),
-('Al', '', 'Aluminium', 'Al', 2702, 237, 903, 'Aluminium (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 0, 0, 1, 1, 0, 1, '', '', 0, '', '', 0),
-('Fe', '', 'Stahl', 'St', 7854, 60.5, 434, 'unlegierter Stahl (C-Stahl, Mn ≤ 1 %, Si ≤ 0,1 %); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 1, 1, 1, 1, 1, 1, '', '', 0, '', '', 0),
-('FeZn', '', 'Stahl verzinkt', 'St verz.', 7854, 60.5, 434, 'verzinktes Stahlblech: Werte des Grundwerkstoffs unlegierter Stahl (Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1), die dünne Zinkschicht ist vernachlässigt.', 0, 0, 1, 0, 0, 1, '', '', 0, '', '', 0);
+('Cu', '', 'Kupfer', 'Cu', 8933, 401, 385, 'Kupfer (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1. Rohrwerkstoff Cu-DHP leitet etwas schlechter.', 1, 1, 0, 1, 1, 1, '0', '2002', 8, '', '', 0),
+('Al', '', 'Aluminium', 'Al', 2702, 237, 903, 'Aluminium (rein); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 0, 0, 1, 1, 0, 1, '0', '2001', 8, '0', '3002', 10),
+('Fe', '', 'Stahl', 'St', 7854, 60.5, 434, 'unlegierter Stahl (C-Stahl, Mn ≤ 1 %, Si ≤ 0,1 %); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 1, 1, 1, 1, 1, 1, '', '', 0, '0', '3003', 10),
+('FeZn', '', 'Stahl verzinkt', 'St verz.', 7854, 60.5, 434, 'verzinktes Stahlblech: Werte des Grundwerkstoffs unlegierter Stahl (Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1), die dünne Zinkschicht ist vernachlässigt.', 0, 0, 1, 0, 0, 1, '', '', 0, '0', '3001', 10);
 
 DELETE FROM `q_collector3` WHERE `key` IN ('Cu28', 'Cu35', 'Cu42', 'Cu54', 'Cu76', 'Cu89');
 INSERT INTO `q_collector3` (`key`, `name`, `mat_key`, `remarks`, `diameter`, `nenndurchmesser`, `thickness`, `zurollzuschlag`, `art_idx`, `art_id`, `active`) VALUES
-('Cu28', 'Cu-Rohr 28 x 1,0', 'Cu', 'Kupferrohr nach EN 1057', 28, 'DN 25', 1.0, 0, '', '', 1),
-('Cu35', 'Cu-Rohr 35 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 35, 'DN 32', 1.2, 0, '', '', 1),
-('Cu42', 'Cu-Rohr 42 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 42, 'DN 40', 1.2, 0, '', '', 1),
-('Cu54', 'Cu-Rohr 54 x 1,5', 'Cu', 'Kupferrohr nach EN 1057', 54, 'DN 50', 1.5, 0, '', '', 1),
-('Cu76', 'Cu-Rohr 76,1 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 76.1, 'DN 65', 2.0, 0, '', '', 1),
-('Cu89', 'Cu-Rohr 88,9 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 88.9, 'DN 80', 2.0, 0, '', '', 1);
+('Cu28', 'Cu-Rohr 28 x 1,0', 'Cu', 'Kupferrohr nach EN 1057', 28, 'DN 25', 1.0, 0, '0', '1001', 1),
+('Cu35', 'Cu-Rohr 35 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 35, 'DN 32', 1.2, 0, '0', '1001', 1),
+('Cu42', 'Cu-Rohr 42 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 42, 'DN 40', 1.2, 0, '0', '1001', 1),
+('Cu54', 'Cu-Rohr 54 x 1,5', 'Cu', 'Kupferrohr nach EN 1057', 54, 'DN 50', 1.5, 0, '0', '1001', 1),
+('Cu76', 'Cu-Rohr 76,1 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 76.1, 'DN 65', 2.0, 0, '0', '1001', 1),
+('Cu89', 'Cu-Rohr 88,9 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 88.9, 'DN 80', 2.0, 0, '0', '1001', 1);
 
-DELETE FROM `q_strings` WHERE `key` IN ('rr', 'lam_abst', 'auto_lam', 'anrede_general', 'anrede_neutral', 'anrede_male', 'anrede_female', 'wrg-std 1');
+DELETE FROM `q_strings` WHERE `key` IN ('rr', 'lam_abst', 'auto_lam', 'anrede_general', 'anrede_neutral', 'anrede_male', 'anrede_female', 'wrg-std 1', 'kalkulation9');
 INSERT INTO `q_strings` (`key`, `name`, `description`, `comments`, `content`) VALUES
 ('rr', 'Rohrreihen', 'erlaubte Rohrreihenzahlen', 'Bereiche a..b und einzelne Zahlen, mit Semikolon getrennt; wird mit dem Bereich der Rechenoptionen geschnitten.', '1..6;8;10;12;14;16'),
 ('lam_abst', 'Lamellendicken', 'angebotene Lamellendicken in mm', 'Zahlen in mm, mit Semikolon getrennt (Auswahlliste Lamellenstärke).', '0.12; 0.18'),
@@ -165,7 +165,62 @@ INSERT INTO `q_strings` (`key`, `name`, `description`, `comments`, `content`) VA
 ('anrede_neutral', 'Anrede neutral', 'Anrede, wenn das Geschlecht unbekannt ist', 'Der Name wird angehängt.', 'Guten Tag,'),
 ('anrede_male', 'Anrede Herr', 'Anrede eines Ansprechpartners', 'Der Name wird angehängt.', 'Sehr geehrter Herr'),
 ('anrede_female', 'Anrede Frau', 'Anrede einer Ansprechpartnerin', 'Der Name wird angehängt.', 'Sehr geehrte Frau'),
-('wrg-std 1', 'WRG-Standardbetriebspunkte', 'Eintrittstemperaturen für die Wärmerückgewinnung', 'JSON: Name → {"ZTLE.temp": Zuluft-Eintritt [°C], "ATLE.temp": Abluft-Eintritt [°C], optional "…absfeu" [g/kg]}. EN 308: Prüfbedingung trocken, Außenluft 5 °C, Abluft 25 °C.', '{"EN 308": {"ZTLE.temp": 5, "ATLE.temp": 25}}');
+('wrg-std 1', 'WRG-Standardbetriebspunkte', 'Eintrittstemperaturen für die Wärmerückgewinnung', 'JSON: Name → {"ZTLE.temp": Zuluft-Eintritt [°C], "ATLE.temp": Abluft-Eintritt [°C], optional "…absfeu" [g/kg]}. EN 308: Prüfbedingung trocken, Außenluft 5 °C, Abluft 25 °C.', '{"EN 308": {"ZTLE.temp": 5, "ATLE.temp": 25}}'),
+('kalkulation9', 'Kalkulation WT', 'Gewichte und Preis eines Wärmetauschers', 'Zeile für Zeile von to_geo_wt5.calc_prices gerechnet, über die Variablen von calc_prices_setup (Geometrie, Rohr, Sammler, Lamelle, Materialien, Anschluss, Rabatt des Kunden in %) und artikel_preis(Nr) der Tabelle artikel; calc_prices_store liest rohr_*, sam_gesamt_*, lam_*, rah_*, ansch_*, sum_gew und Endpreis_Kunde.', '// === Kernrohre
+rohr_anz := RR * (RH - RH_frei)
+rohr_länge := rohr_anz * LB
+rohr_gew := rohr_länge * rohr_querschnitt * rohr_dichte
+rohr_price := rohr_gew * rohr_price_per_kg + rohr_länge * rohr_price_per_m
+
+// === Sammler (Vor- und Rücklauf)
+sam_netto_länge := HB * (1 - 1 / Kreise)
+sam_länge := ansch_länge + sam_netto_länge
+sam_querschnitt := pi / 4 * (pow2(sam_diameter) - pow2(sam_diameter_inner))
+sam_gew := sam_länge * sam_querschnitt * sam_dichte
+sam_gesamt_gew := sam_anz * sam_gew
+sam_gesamt_price := sam_anz * (sam_gew * sam_price_per_kg + sam_länge * sam_price_per_m)
+
+// === Lamellen
+lam_t := RR * raster_t
+lam_h := HB
+lam_stärke := lam_staerke
+lam_count := LB / lam_abst
+lam_x := lam_count * lam_stärke * lam_dichte
+lam_gew_netto := (lam_t * lam_h - rohr_anz * stanz_area) * lam_x  // ohne die Stanzlöcher der Rohre
+lam_price := lam_gew_netto * lam_price_per_kg / (1 - lam_verschnitt)
+lam_gew := lam_gew_netto
+
+// === Bleche (Rahmen, Abdeckblech, Mittenverstärkung)
+rah_t := max(bautiefe; lam_t + 2 * 5 * mm)  // mindestens die berippte Tiefe mit dem Lamellenüberstand
+rah_b := LB + rah_l + rah_r  // Gesamtbreite über Rahmen
+rah_h := HB + rah_o + rah_u  // Gesamthöhe
+rah_stärke := rah_staerke
+rah_kante := rah_t + doppelte_abkantung * 2
+rah_f_o := iff(is_zero(LB); 0 * mm2; (rah_o * 2 + rah_kante) * rah_b)
+rah_f_u := iff(is_zero(LB); 0 * mm2; (rah_u * 2 + rah_kante) * rah_b)
+rah_f_l := iff(is_zero(HB); 0 * mm2; (rah_l * 2 + rah_kante) * rah_h)
+rah_f_r := iff(is_zero(HB); 0 * mm2; (rah_r * 2 + rah_kante) * rah_h)
+abd_1 := rah_l  // über den linken Rahmen
+abd := abd_1 + abdeckblech_breite
+abdeckblech_f := rah_h * abd  // die Höhe des Abdeckblechs enthält die Rahmen oben und unten
+mvst_count := mittenvst_count  // Mittenverstärkungen
+mvst := HB * rah_t
+rah_f := rah_f_o + rah_f_u + rah_f_l + rah_f_r
+rah_gew := rah_stärke * rah_dichte * (rah_f + abdeckblech_f * abdeckblech_count + mvst * mvst_count)
+rah_price := rah_gew * rah_price_per_kg / (1 - rah_verschnitt)
+
+// === Anschlüsse
+ansch_gew := anz_ansch * fit_weight
+ansch_price := anz_ansch * fit_price
+
+// === Summen und Preis
+sum_gew := rohr_gew + sam_gesamt_gew + lam_gew + rah_gew + ansch_gew
+Materialkosten := rohr_price + sam_gesamt_price + lam_price + rah_price + ansch_price
+Fertigungskosten := sum_gew / kg * artikel_preis(9001)  // Artikel 9001: Fertigung je kg
+Herstellkosten := Materialkosten + Fertigungskosten
+Selbstkosten := Herstellkosten * 1.15  // Verwaltungs- und Vertriebsgemeinkosten 15 %
+Listenpreis := Selbstkosten * 2.5  // Listenpreisfaktor
+Endpreis_Kunde := Listenpreis * (1 - kunden_rabatt / 100)  // Rabatt des Kunden in %');
 
 -- WT20 (004): processes, customers, clerks, texts, unit sizes and the master data of the heat exchangers
 DELETE FROM `sachbearbeiter` WHERE `name_short` IN ('MM');
@@ -174,8 +229,8 @@ INSERT INTO `sachbearbeiter` (`name`, `name_short`, `remarks`, `tel`, `email`, `
 
 DELETE FROM `kun` WHERE `kdnr` IN (10001, 10002);
 INSERT INTO `kun` (`kdnr`, `kdnr_int`, `name`, `bezeich`, `partner`, `einkauf`, `email`, `telefon`, `telefax`, `strasse`, `plz`, `ort`, `land`, `rabatt`, `geraete`) VALUES
-(10001, 10001, 'Lüftungsbau Nord GmbH', 'Anlagenbau', '', 'Herr Jens Petersen', 'einkauf@lueftungsbau-nord.example', '+49 40 555-100', '+49 40 555-199', 'Hafenstraße 12', '20457', 'Hamburg', 'Deutschland', 55, ''),
-(10002, 10002, 'Klimatechnik Süd AG', 'Klimageräte', '', 'Frau Anna Huber', 'einkauf@klimatechnik-sued.example', '+49 89 444-200', '+49 89 444-299', 'Bergweg 3', '80331', 'München', 'Deutschland', 50, '');
+(10001, 10001, 'Lüftungsbau Nord GmbH', 'Anlagenbau', '', 'Herr Jens Petersen', 'einkauf@lueftungsbau-nord.example', '+49 40 555-100', '+49 40 555-199', 'Hafenstraße 12', '20457', 'Hamburg', 'Deutschland', 55, 0),
+(10002, 10002, 'Klimatechnik Süd AG', 'Klimageräte', '', 'Frau Anna Huber', 'einkauf@klimatechnik-sued.example', '+49 89 444-200', '+49 89 444-299', 'Bergweg 3', '80331', 'München', 'Deutschland', 50, 1);
 
 DELETE FROM `ans` WHERE `kdnr` IN (10001, 10002);
 INSERT INTO `ans` (`kdnr`, `name`, `email`, `telefon`, `telefax`, `land`, `plz`, `ort`, `memo`) VALUES
@@ -191,8 +246,8 @@ DELETE FROM `snippet` WHERE `name` IN ('std_anschreiben', 'geo', 'betrp_kuehler'
 INSERT INTO `snippet` (`name`, `content`) VALUES
 ('std_anschreiben', 'vielen Dank für Ihre Anfrage. Gerne bieten wir Ihnen wie folgt an:'),
 ('geo', '@bold $Position: $WT_kind@removetabs\n@settabs=40,90\nTyp@tab $Typ\nAusführung@tab $Ausführung\nEinbau@tab $Einbau, Einbaulage $EAL ($EAL_text)\nRohre@tab $rohr_spez, Raster $raster_spez, $rohrreihen Rohrreihen\nLamellen@tab $lam_spez, Teilung $lam_dist\nBeschichtung@tab $Beschichtung\nSammler@tab $sammler_mat $sammler_dia $sammler_dn\nRahmen@tab $rahmen_spez (oben $ra_ro, unten $ra_ru, links $ra_rl, rechts $ra_rr)\nBetriebsdruck@tab $Betriebsdruck, max. $temp_max\nGewicht@tab $Gewicht, Inhalt $Volumen'),
-('betrp_kuehler', '@settabs=40,90\nLuft@tab $luft_fl_vol, $luft_te / $phi_e → $luft_ta / $phi_a\nMedium@tab $med_name, $med_fl_vol, $med_te → $med_ta\nLeistung@tab $Gesamtleistung (sensibel $leistung_sensibel, latent $leistung_latent)\nDruckverlust@tab Luft $luft_dp, Medium $med_dp\nGeschwindigkeit@tab Luft $luft_v, Medium $med_v'),
-('betrp_erhitzer', '@settabs=40,90\nLuft@tab $luft_fl_vol, $luft_te → $luft_ta\nMedium@tab $med_name, $med_fl_vol, $med_te → $med_ta\nLeistung@tab $Gesamtleistung\nDruckverlust@tab Luft $luft_dp, Medium $med_dp\nGeschwindigkeit@tab Luft $luft_v, Medium $med_v'),
+('betrp_kuehler', '@settabs=40,90\nLuft@tab $luft_fl_vol, $luft_te / $phi_e → $luft_ta / $phi_a\nMedium@tab $med_spez, $med_fl_vol, $med_te → $med_ta\nLeistung@tab $Gesamtleistung (sensibel $leistung_sensibel, latent $leistung_latent)\nDruckverlust@tab Luft $luft_dp, Medium $med_dp\nGeschwindigkeit@tab Luft $luft_v, Medium $med_v'),
+('betrp_erhitzer', '@settabs=40,90\nLuft@tab $luft_fl_vol, $luft_te → $luft_ta\nMedium@tab $med_spez, $med_fl_vol, $med_te → $med_ta\nLeistung@tab $Gesamtleistung\nDruckverlust@tab Luft $luft_dp, Medium $med_dp\nGeschwindigkeit@tab Luft $luft_v, Medium $med_v'),
 ('techno_1', '@bold Technische Daten $Position\nTyp $Typ, Baugröße $Bauhöhe × $Baubreite × $Bautiefe'),
 ('techno_2_kuehler', 'Luft $luft_fl_vol, $luft_te / $phi_e → $luft_ta / $phi_a; Leistung $Gesamtleistung; Kondensat $dehum'),
 ('techno_3', 'Medium $med_name, $med_te → $med_ta, $med_fl_vol; Druckverlust Luft $luft_dp, Medium $med_dp'),
@@ -224,6 +279,16 @@ INSERT INTO `fitting` (`key`, `name`, `kind_key`, `sub_key`, `diameter_insert`, 
 ('AG42', 'Außengewinde R 1 1/4"', 'AG', '1 1/4', 42, 0.31, 11.5),
 ('FL54', 'Flansch DN 50', 'FL', 'DN50', 54, 2.8, 38),
 ('FL76', 'Flansch DN 65', 'FL', 'DN65', 76, 3.9, 49);
+
+DELETE FROM `artikel` WHERE `art_nr` IN (1001, 2001, 2002, 3001, 3002, 3003, 9001);
+INSERT INTO `artikel` (`art_nr`, `name`, `price`) VALUES
+(1001, 'Kupferrohr für Sammler, je kg', 11.8),
+(2001, 'Lamellenband Aluminium, je kg', 6.2),
+(2002, 'Lamellenband Kupfer, je kg', 12.5),
+(3001, 'Stahlblech verzinkt, je kg', 1.9),
+(3002, 'Aluminiumblech, je kg', 5.8),
+(3003, 'Stahlblech, je kg', 1.6),
+(9001, 'Fertigung, je kg Gewicht des Wärmetauschers', 4.5);
 
 DELETE FROM `fouling` WHERE `name` IN ('sauber', 'Wasser, aufbereitet', 'Flusswasser', 'Luft, sauber', 'Luft, staubig');
 INSERT INTO `fouling` (`name`, `innen`, `widerstand`) VALUES
