@@ -3,6 +3,8 @@ using System.Data;
 using System.Data.Odbc;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using ns_mat_classes;
 using ns_tools;
 using Xunit;
 
@@ -18,6 +20,17 @@ namespace wt20_tests
 			var s = Environment.GetEnvironmentVariable("WT20_DB_CONSTR");
 			Assert.False(string.IsNullOrEmpty(s), "WT20_DB_CONSTR is not set: run the tests through .ci/run, which starts MariaDB");
 			return s;
+		}
+
+		/// <summary> points the program's database settings (ts_matdb) at the database of WT20_DB_CONSTR </summary>
+		internal static void use_database()
+		{
+			var m = Regex.Match(constr(), @"^\s*Driver=\{([^}]*)\};(.*)$", RegexOptions.IgnoreCase);
+			Assert.True(m.Success, "WT20_DB_CONSTR starts with Driver={...};");
+			ts_matdb.s_dbt_driver = m.Groups[1].Value;
+			ts_matdb.constr = ts_matdb.get_constr(m.Groups[2].Value);
+			ts_matdb.dbt_is_local = false;
+			ts_matdb.connection = null;
 		}
 
 		internal static OdbcConnection open()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ns_mat_classes;
 using ns_tools;
 using ns_wt20;
@@ -21,13 +20,7 @@ namespace wt20_tests
 
 		public engine_tests()
 		{
-			var s = Environment.GetEnvironmentVariable("WT20_DB_CONSTR");
-			Assert.False(string.IsNullOrEmpty(s), "WT20_DB_CONSTR is not set: run the tests through .ci/run, which starts MariaDB");
-			var m = Regex.Match(s, @"^\s*Driver=\{([^}]*)\};(.*)$", RegexOptions.IgnoreCase);
-			ts_matdb.s_dbt_driver = m.Groups[1].Value;
-			ts_matdb.constr = ts_matdb.get_constr(m.Groups[2].Value);
-			ts_matdb.dbt_is_local = false;
-			ts_matdb.connection = null;
+			db_tests.use_database();
 			ts_matdb.load_global_tables_and_functions();
 			ts_mat_functions.init_functions();
 			ts_wt_main.l_medium = ts_matdb.create_dbt_cache<to_medium>().cache.ToList();

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ns_mat_classes;
 using ns_tools;
 using Xunit;
@@ -40,23 +39,16 @@ namespace wt20_tests
 			near(998.2, l_medium.Single(m => m.key == to_medium.med_wasser_key).f_dichte_fl(t20, 0).undim("kg/m3"));
 		}
 
-		[Fact]
-		public void functions_and_media_come_from_the_database_then_from_its_json_copies()
+		/// <summary> runs check with the database of WT20_DB_CONSTR, then in local mode (no driver) from the JSON copies the first run wrote </summary>
+		internal static void database_then_json_copies(Action check, Action before_local = null)
 		{
-			var s = Environment.GetEnvironmentVariable("WT20_DB_CONSTR");
-			Assert.False(string.IsNullOrEmpty(s), "WT20_DB_CONSTR is not set: run the tests through .ci/run, which starts MariaDB");
-			var m = Regex.Match(s, @"^\s*Driver=\{([^}]*)\};(.*)$", RegexOptions.IgnoreCase);
-			Assert.True(m.Success, "WT20_DB_CONSTR starts with Driver={...};");
 			var dir = Path.Combine(Path.GetTempPath(), "wt20_hwtdb_" + Guid.NewGuid().ToString("N"));
 			var (driver, constr, cache_dir) = (ts_matdb.s_dbt_driver, ts_matdb.constr, ts_matdb.n_cache_dir);
 			try
 			{
-				ts_matdb.s_dbt_driver = m.Groups[1].Value;
-				ts_matdb.constr = ts_matdb.get_constr(m.Groups[2].Value);
+				db_tests.use_database();
 				ts_matdb.n_cache_dir = dir;
-				ts_matdb.dbt_is_local = false;
-				ts_matdb.connection = null;
-				check_values();
+				check();
 				Assert.False(ts_matdb.dbt_is_local);
 				Assert.NotNull(ts_matdb.connection);
 				Assert.True(File.Exists(Path.Combine(dir, to_dbt_functions.n_dbt + ".json")));
@@ -64,8 +56,8 @@ namespace wt20_tests
 
 				ts_matdb.s_dbt_driver = "";  // no driver: local mode
 				ts_matdb.connection = null;
-				ts_mat_functions.f_luft_dichte = null; ts_mat_functions.f_sattdru = ts_mat_functions.f_taupunkt = ts_mat_functions.f_wasser_dichte_fl = null;
-				check_values();
+				before_local?.Invoke();
+				check();
 				Assert.True(ts_matdb.dbt_is_local);
 				Assert.Null(ts_matdb.connection);
 			}
@@ -77,6 +69,14 @@ namespace wt20_tests
 				to_calc.global_function_dict.Clear();
 				Directory.Delete(dir, true);
 			}
+		}
+
+		[Fact]
+		public void functions_and_media_come_from_the_database_then_from_its_json_copies()
+		{
+			database_then_json_copies(check_values, () => {
+				ts_mat_functions.f_luft_dichte = null; ts_mat_functions.f_sattdru = ts_mat_functions.f_taupunkt = ts_mat_functions.f_wasser_dichte_fl = null;
+			});
 		}
 	}
 

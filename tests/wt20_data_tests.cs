@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ns_clarion;
 using ns_mat_classes;
 using ns_tools;
@@ -78,34 +76,7 @@ namespace wt20_tests
 		[Fact]
 		public void master_data_come_from_the_database_then_from_its_json_copies()
 		{
-			var m = Regex.Match(db_tests.constr(), @"^\s*Driver=\{([^}]*)\};(.*)$", RegexOptions.IgnoreCase);
-			var dir = Path.Combine(Path.GetTempPath(), "wt20_master_" + Guid.NewGuid().ToString("N"));
-			var (driver, constr, cache_dir) = (ts_matdb.s_dbt_driver, ts_matdb.constr, ts_matdb.n_cache_dir);
-			try
-			{
-				ts_matdb.s_dbt_driver = m.Groups[1].Value;
-				ts_matdb.constr = ts_matdb.get_constr(m.Groups[2].Value);
-				ts_matdb.n_cache_dir = dir;
-				ts_matdb.dbt_is_local = false;
-				ts_matdb.connection = null;
-				check_master_data();
-				Assert.False(ts_matdb.dbt_is_local);
-				ts_matdb.connection.Dispose();
-
-				ts_matdb.s_dbt_driver = "";  // no driver: local mode, from the JSON copies
-				ts_matdb.connection = null;
-				ts_wt_main.l_kernrohr.Clear();
-				check_master_data();
-				Assert.True(ts_matdb.dbt_is_local);
-			}
-			finally
-			{
-				(ts_matdb.s_dbt_driver, ts_matdb.constr, ts_matdb.n_cache_dir) = (driver, constr, cache_dir);
-				ts_matdb.dbt_is_local = false;
-				ts_matdb.connection = null;
-				to_calc.global_function_dict.Clear();
-				Directory.Delete(dir, true);
-			}
+			hwtdb_tests.database_then_json_copies(check_master_data, () => ts_wt_main.l_kernrohr.Clear());
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ns_clarion;
 using ns_mat_classes;
 using ns_tools;
@@ -19,11 +18,7 @@ namespace wt20_tests
 	{
 		public wt5_price_tests()
 		{
-			var m = Regex.Match(db_tests.constr(), @"^\s*Driver=\{([^}]*)\};(.*)$", RegexOptions.IgnoreCase);
-			ts_matdb.s_dbt_driver = m.Groups[1].Value;
-			ts_matdb.constr = ts_matdb.get_constr(m.Groups[2].Value);
-			ts_matdb.dbt_is_local = false;
-			ts_matdb.connection = null;
+			db_tests.use_database();
 			ts_wt_main.load_master_data();
 			ts_wt_main.wt_calc_options = ts_wt_main.wt_calc_options ?? new to_wt_calc_options();  // as the start sets them
 		}

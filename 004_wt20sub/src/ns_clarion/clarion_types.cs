@@ -44,7 +44,9 @@ namespace ns_clarion {
     public const string en_data = "data";
     public const string en_kids = "kids";
 
-    public System.Windows.Controls.TreeViewItem item;
+    /// <summary> the entry in the TreeView (kept as object, so that the tree also loads without WPF) </summary>
+    public System.Windows.Controls.TreeViewItem item { get => (System.Windows.Controls.TreeViewItem)o_item; set => o_item = value; }
+    object o_item;
     public to_vorgang_position_ pos;
     public List<tle_pos_tree> l_kids = new List<tle_pos_tree>();
 

@@ -123,6 +123,7 @@ namespace ns_wt20
 			add(m_tools, "_Luftseitiger Druckverlust...", () => new frm_luft_dp { Owner = this }.Show());
 			add(m_tools, "_WRG (Luftkühler)...", () => new frm_wrg { Owner = this }.Show());
 			add(m_tools, "WRG-_Designer (WT Wasser/Sole)...", () => new frm_wrg1 { Owner = this }.Show());
+			add(m_tools, "WRG-_Schema entwerfen...", () => sub_wrg.show_design());
 		}
 
 		/// <summary> the tables that the program keeps: its records and the master data of the calculations </summary>
