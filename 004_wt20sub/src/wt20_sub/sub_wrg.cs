@@ -592,6 +592,9 @@ namespace ns_wt20
           syms_sorted[(q.group).if_s0(q.type)].Add(q);
 
         // Menüpunkt anhängen
+        var mnu_edit= new MenuItem{ Header="Formel bearbeiten...", Tag=new to_text_op{ str="", i_textbox=i_text } };
+        mnu_edit.Click+= mnue_ins_formula;
+        ctx.Items.Add(mnu_edit);
         var mnus= new MenuItemEx{ Header="TeX-Sonderzeichen einfügen" };
         ctx.Items.Add(mnus);
         foreach(var q in syms_sorted)

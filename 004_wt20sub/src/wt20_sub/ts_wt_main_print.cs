@@ -9,8 +9,7 @@ namespace ns_wt20
 		/// </summary>
 		public static void do_preprint(to_vorgang_info vi)
 		{
-			foreach (var pi in vi.l_position_info)
-				pi.position.copy_back?.Invoke();
+			take_back_positions(vi);
 			new frm_vorgang_preprint { vi = vi }.ShowModal();
 		}
 	}
