@@ -83,7 +83,11 @@ namespace ns_wt20
 			add(m_vorgang, "_Beenden", Close);
 
 			var m_db = add(mnu, "_Datenbank");
-			add(m_db, "_Verbindung...", () => frm_connection.edit_connection(true));
+			add(m_db, "_Verbindung...", () =>
+			{
+				if (frm_connection.edit_connection(true) == ModalResult.OK)
+					ts_wt_main.load_master_data();
+			});
 			var m_tables = add(m_db, "_Tabellen");
 			foreach (var prop in dbt_list())
 				add(m_tables, prop.n_dbt + " (" + prop.get_td_title() + ")", () => show_dbt(prop));

@@ -38,7 +38,14 @@ namespace ns_wt20
 			if (WindowEx.read_program_ini(null, "connection") == null)
 				frm_connection.connection_info.con = local_con;
 			ts_matdb.constr = ts_matdb.get_constr(frm_connection.connection_info.con);
-			load_master_data();
+			try
+			{
+				load_master_data();
+			}
+			catch (Exception ex)
+			{
+				ts_ui_tools.exception_box(ex, "Die Stammdaten konnten nicht geladen werden (Datenbank > Verbindung...).");
+			}
 
 			settings = new to_settings();
 			if (WindowEx.read_program_ini(null, en_settings) is Dictionary<string, object> d_settings)
