@@ -33,6 +33,13 @@ namespace ns_wt20
             this.edt_date.Text = data.LastWriteTimeUtc.ToLocalTime().ToString();
             }
 
+        private void btn_full_name_Click(object sender, System.Windows.RoutedEventArgs e)
+            {
+            var ofd = new Microsoft.Win32.OpenFileDialog { FileName = this.edt_full_name.Text };
+            if (ofd.ShowDialog() == true)
+                this.edt_full_name.Text = ofd.FileName;
+            }
+
         private void btn_open_Click(object sender, System.Windows.RoutedEventArgs e)
             {
             string s_file_name= this.backup?.full_name ?? "";
