@@ -50,6 +50,7 @@ namespace ns_wt20
             this.data_grid.add_user_field("kunde", "Kunde", o => (o as to_vorgang)?.kunde_obj?.NAME ?? "", HorizontalAlignment.Left, false);
             this.data_grid.l_columns = new List<string>() { "name", "kunde", "kundenprojekt", "angelegt", "comment", "remarks", "sachbearbeiter" };
             this.data_grid.assign_dbt(ts_matdb.connection, prop);
+            this.data_grid.sort = "name";
             this.data_grid.f_allow_del = this.data_grid.allow_del;
             this.data_grid.attach_search_edit((System.Windows.Controls.TextBox)this.edt_search);
             this.data_grid.PreviewMouseDoubleClick += data_grid_PreviewMouseDoubleClick;
