@@ -353,7 +353,7 @@ namespace ns_wt20
       private void mnue_vorgang_copy( object sender , RoutedEventArgs e )
          {
          to_vorgang org = ts_tools.create_object<to_vorgang>();
-         this.get_data( ref org );
+         ts_wt_main.signal_save( () => this.get_data( ref org ) );
 
          sub_vorgang o = ts_wt_main.show_vorgang( ts_tools.create_object<to_vorgang>() );
          org.id = 0;
@@ -403,7 +403,7 @@ namespace ns_wt20
 
       void mnue_vorgang_save_new( object sender , RoutedEventArgs e )
          {
-         this.get_data( ref vorgang );
+         ts_wt_main.signal_save( () => this.get_data( ref vorgang ) );
          string new_name = vorgang.name;
          if ( ts_wpf_tools.prompt( ref new_name , "Vorgang sichern unter" , "Neuer Name" , false , null ) == ModalResult._1_OK )
             {
@@ -585,7 +585,7 @@ namespace ns_wt20
          {
          frm_vorgang_details frm = new frm_vorgang_details();
          to_vorgang d = ts_tools.create_object<to_vorgang>();
-         this.get_data( ref d );
+         ts_wt_main.signal_save( () => this.get_data( ref d ) );
          frm.Title = "Vorgang " + d.name;
          frm.set_data( d );
          frm.ShowModal();
