@@ -42,7 +42,7 @@ namespace wt20_tests
 				Assert.Equal(v.as_dict(), back.as_dict());
 				Assert.Equal("Lüftungsbau Nord GmbH", back.kunde_obj.NAME);
 				Assert.Equal("Jens Petersen", back.ans_obj.NAME);
-				Assert.StartsWith("vielen Dank", back.anschreiben);
+				Assert.StartsWith("$anrede,\n\nvielen Dank", back.anschreiben);
 
 				back.kundenprojekt = "Halle 4";
 				back.update(con);
@@ -67,7 +67,7 @@ namespace wt20_tests
 			Assert.Contains(ts_wt_main.l_lamelle, l => l.rohr_key == cu12.rohr_key);
 			Assert.Equal(30, ts_wt_main.l_lamelle.Single(l => l.key == "L30x26").raster_h.undim("mm"), 6);
 			Assert.Equal("", ts_wt_main.coating_none.key);
-			Assert.StartsWith("vielen Dank", ts_wt_main.get_snippet("std_anschreiben"));
+			Assert.StartsWith("$anrede,\n\nvielen Dank", ts_wt_main.get_snippet("std_anschreiben"));
 			Assert.NotEqual("", ts_wt_main.s_rr_choice);
 			Assert.Equal("Sehr geehrter Herr", ts_wt_main.get_global_string("anrede_male", ""));
 			Assert.Equal("-", ts_wt_main.get_global_string("no such string", "-"));
