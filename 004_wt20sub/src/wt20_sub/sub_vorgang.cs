@@ -143,7 +143,7 @@ namespace ns_wt20
                     doc.add_text("Betriebspunkt " + betrp.name, 0, 3, to_print_doc.tq_ff.sans, 10);
 
                     string tb = ts_wt_main.get_snippet(
-                        betrp.luft_temp_ein < betrp.luft_temp_aus ?
+                        betrp.luft_temp_ein > betrp.luft_temp_aus ?
                         "betrp_kuehler" :
                         "betrp_erhitzer");
 

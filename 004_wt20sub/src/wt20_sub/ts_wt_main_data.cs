@@ -176,7 +176,7 @@ namespace ns_wt20
 		{
 			textvars.set("Sachbearbeiter", sachbearbeiter.name);
 			textvars.set("SB_Telefon", sachbearbeiter.tel);
-			textvars.set("SB_Email", sachbearbeiter.email);
+			textvars.set("SB_Email", sachbearbeiter.email?.Replace("@", "@@"));
 		}
 
 		// ----- dictionaries -----

@@ -48,6 +48,8 @@ namespace ns_wt20
 
 		private void set_techno_vars()
 		{
+			ts_wt_main.textvars.set ("Position",    name);
+			ts_wt_main.textvars.set ("Typ",         kuehler_result.wt_typ_string());
 			ts_wt_main.textvars.set ("med_name",    (kuehler_result.med ?? ts_wt_main.med_wasser).name);
 			ts_wt_main.textvars.set ("med_spez",    (kuehler_result.med ?? ts_wt_main.med_wasser).ist_verduennbar ? Dim_tools.xformat_dim (kuehler_result.med_konz, (Dim) 0.01, "%", "0") : "");
 			ts_wt_main.textvars.set ("lam_typ",     "@red{" + kuehler_result.lamelle_obj.fin_form_short +  "}");
