@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using ns_clarion;
 using ns_mat_classes;
 using ns_tools;
@@ -77,6 +78,26 @@ namespace wt20_tests
 		public void master_data_come_from_the_database_then_from_its_json_copies()
 		{
 			hwtdb_tests.database_then_json_copies(check_master_data, () => ts_wt_main.l_kernrohr.Clear());
+		}
+
+		/// <summary> the types of an assembly that load without WPF </summary>
+		static IEnumerable<Type> types(Assembly a)
+		{
+			try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+		}
+
+		/// <summary> the unit texts of the tables (frm_dbt shows and exports them through to_calc.s2rx) </summary>
+		[Fact]
+		public void every_dim_text_of_the_records_parses()
+		{
+			var l_dim = (from t in types(typeof(to_vorgang).Assembly).Where(t => t.Namespace == "ns_clarion").Concat(types(typeof(to_medium).Assembly))
+				let p = t.GetField("static_prop", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly)?.GetValue(null) as to_db_prop
+				where p != null
+				from kv in p.l_field_prop
+				where kv.Value.ContainsKey(to_db_prop.fd_dim)
+				select (t.Name + "." + kv.Key, (string)kv.Value[to_db_prop.fd_dim])).ToList();
+			Assert.Contains(("to_fouling.widerstand", "m2*K/W"), l_dim);
+			Assert.All(l_dim, x => to_calc.s2rx(x.Item2));
 		}
 	}
 }

@@ -696,7 +696,7 @@ namespace ns_clarion {
       res.l_field_prop.Add( cn_name, new Dictionary<string, object>() { { "max_len", 40 }, { "comment", "Name" }, { "head", "Name" }, { "type_name", "string" } } );
       res.l_field_prop.Add( cn_typ_suffix, new Dictionary<string, object>() { { "max_len", 10 }, { "comment", "Typ-Suffix" }, { "head", "Typ-Suffix" }, { "type_name", "string" } } );
       res.l_field_prop.Add( cn_dicke, new Dictionary<string, object>() { { "comment", "Schichtdicke" }, { "head", "Schichtdicke" }, { "dim", "mm" }, { "type_name", "Dim" } } );
-      res.l_field_prop.Add( cn_wleitf, new Dictionary<string, object>() { { "comment", "Wärmeleitfähigkeit" }, { "head", "Wärmeleitfähigkeit" }, { "dim", "W/(m K)" }, { "type_name", "Dim" } } );
+      res.l_field_prop.Add( cn_wleitf, new Dictionary<string, object>() { { "comment", "Wärmeleitfähigkeit" }, { "head", "Wärmeleitfähigkeit" }, { "dim", "W/(m*K)" }, { "type_name", "Dim" } } );
       res.l_lazy = new HashSet<string>();
       res.l_fragment = new HashSet<string>();
       res.modify_calc = modify_calc;
@@ -1146,7 +1146,7 @@ namespace ns_clarion {
       res.l_field_prop.Add( cn_revision, new Dictionary<string, object>() { { "comment", "revision counter" }, { "type_name", "int" } } );
       res.l_field_prop.Add( cn_name, new Dictionary<string, object>() { { "max_len", 40 }, { "comment", "Name" }, { "head", "Name" }, { "type_name", "string" } } );
       res.l_field_prop.Add( cn_innen, new Dictionary<string, object>() { { "comment", "innen (Medium), sonst außen (Luft)" }, { "head", "innen (Medium), sonst außen (Luft)" }, { "type_name", "bool" } } );
-      res.l_field_prop.Add( cn_widerstand, new Dictionary<string, object>() { { "comment", "Verschmutzungswiderstand" }, { "head", "Verschmutzungswiderstand" }, { "dim", "m2 K/W" }, { "type_name", "Dim" } } );
+      res.l_field_prop.Add( cn_widerstand, new Dictionary<string, object>() { { "comment", "Verschmutzungswiderstand" }, { "head", "Verschmutzungswiderstand" }, { "dim", "m2*K/W" }, { "type_name", "Dim" } } );
       res.l_lazy = new HashSet<string>();
       res.l_fragment = new HashSet<string>();
       res.modify_calc = modify_calc;
