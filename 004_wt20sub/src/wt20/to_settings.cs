@@ -102,6 +102,7 @@ namespace ns_wt20
 			ts_tools.set_dict(dictionary, "sub_as_float", sub_as_float);
 			ts_tools.set_dict(dictionary, "result_active", result_active);
 			ts_tools.set_dict(dictionary, "debug_dbt", debug_dbt);
+			ts_tools.set_dict(dictionary, "mark_txtblk", mark_txtblk);
 			ts_tools.set_dict(dictionary, "show_experimental", show_experimental);
 			set_dict1(dictionary, "clr_input", clr_input);
 			set_dict1(dictionary, "clr_output", clr_output);
@@ -123,6 +124,7 @@ namespace ns_wt20
 			ts_tools.try_get_dict(d, "sub_as_float", ref sub_as_float);
 			ts_tools.try_get_dict(d, "result_active", ref result_active);
 			ts_tools.try_get_dict(d, "debug_dbt", ref debug_dbt);
+			ts_tools.try_get_dict(d, "mark_txtblk", ref mark_txtblk);
 			ts_tools.try_get_dict(d, "show_experimental", ref show_experimental);
 			try_get_dict1(d, "clr_input", ref clr_input);
 			try_get_dict1(d, "clr_output", ref clr_output);

@@ -46,6 +46,14 @@ public partial class frm_calc_options: WindowEx, ti_transfer_data<to_wt_calc_opt
   }
 
   public void get_data(ref to_wt_calc_options data) {
+    data.abst_abdeck_fixed                                      = this.chk_abst_abdeck_fixed.IsChecked ?? false;
+    data.abst_abdeck_local                                      = this.edt_abst_abdeck.ValueDim;
+    data.abst_sam_fixed                                         = this.chk_abst_sam_fixed.IsChecked ?? false;
+    data.abst_sam_local                                         = this.edt_abst_sam.ValueDim;
+    data.abst_2sam_l_fixed                                      = this.chk_abst_2sam_l_fixed.IsChecked ?? false;
+    data.abst_2sam_l_local                                      = this.edt_abst_2sam_l.ValueDim;
+    data.abst_2sam_t_fixed                                      = this.chk_abst_2sam_t_fixed.IsChecked ?? false;
+    data.abst_2sam_t_local                                      = this.edt_abst_2sam_t.ValueDim;
     data.rr_choice                                              = this.edt_rr_choice.Text;
     edit_pair.get_minmax(this.edtp_rr_range, ref data.mm_rr_range);
     edit_pair.get_minmax(this.edtp_lam_abst_e, ref data.mm_lam_abst_e);
@@ -72,6 +80,14 @@ public partial class frm_calc_options: WindowEx, ti_transfer_data<to_wt_calc_opt
   }
 
   public void set_data(to_wt_calc_options data) {
+    this.edt_abst_abdeck.ValueDim                               = data.abst_abdeck_local;
+    this.chk_abst_abdeck_fixed.IsChecked                        = data.abst_abdeck_fixed;
+    this.edt_abst_sam.ValueDim                                  = data.abst_sam_local;
+    this.chk_abst_sam_fixed.IsChecked                           = data.abst_sam_fixed;
+    this.edt_abst_2sam_l.ValueDim                               = data.abst_2sam_l_local;
+    this.chk_abst_2sam_l_fixed.IsChecked                        = data.abst_2sam_l_fixed;
+    this.edt_abst_2sam_t.ValueDim                               = data.abst_2sam_t_local;
+    this.chk_abst_2sam_t_fixed.IsChecked                        = data.abst_2sam_t_fixed;
     this.edt_rr_choice.Text                                     = data.rr_choice;
     edit_pair.set_minmax(this.edtp_rr_range, data.mm_rr_range);
     edit_pair.set_minmax(this.edtp_lam_abst_e, data.mm_lam_abst_e);

@@ -24,6 +24,18 @@ namespace ns_wt20
 			cmb_decimal_separator.Items.Clear();
 			cmb_decimal_separator.Items.Add(new ComboBoxItem(){Content="Punkt", Tag="."});
 			cmb_decimal_separator.Items.Add(new ComboBoxItem(){Content="Komma", Tag=","});
+			
+			cmb_date_format.Items.Clear();
+			cmb_date_format.Items.Add(new ComboBoxItem(){Content="dd.MM.yyyy"});
+			cmb_date_format.Items.Add(new ComboBoxItem(){Content="dd.MM.yy"});
+			cmb_date_format.Items.Add(new ComboBoxItem(){Content="yyyy-MM-dd"});
+			cmb_date_format.Items.Add(new ComboBoxItem(){Content="dd/MM/yyyy"});
+			cmb_date_format.Items.Add(new ComboBoxItem(){Content="MM/dd/yyyy"});
+			
+			cmb_time_format.Items.Clear();
+			cmb_time_format.Items.Add(new ComboBoxItem(){Content="HH:mm"});
+			cmb_time_format.Items.Add(new ComboBoxItem(){Content="HH:mm:ss"});
+			cmb_time_format.Items.Add(new ComboBoxItem(){Content="hh:mm tt"});
 		}
 		
 		#region ti_transfer_data<to_settings>
