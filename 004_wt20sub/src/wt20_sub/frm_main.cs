@@ -86,7 +86,10 @@ namespace ns_wt20
 			add(m_db, "_Verbindung...", () =>
 			{
 				if (frm_connection.edit_connection(true) == ModalResult.OK)
-					ts_wt_main.load_master_data();
+				{
+					ts_wt_main.load_master_data_or_report();
+					ts_wt_main.vorgang_select?.assign_connection();
+				}
 			});
 			var m_tables = add(m_db, "_Tabellen");
 			foreach (var prop in dbt_list())

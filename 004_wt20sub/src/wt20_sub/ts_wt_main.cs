@@ -38,14 +38,7 @@ namespace ns_wt20
 			if (WindowEx.read_program_ini(null, "connection") == null)
 				frm_connection.connection_info.con = local_con;
 			ts_matdb.constr = ts_matdb.get_constr(frm_connection.connection_info.con);
-			try
-			{
-				load_master_data();
-			}
-			catch (Exception ex)
-			{
-				ts_ui_tools.exception_box(ex, "Die Stammdaten konnten nicht geladen werden (Datenbank > Verbindung...).");
-			}
+			load_master_data_or_report();
 
 			settings = new to_settings();
 			if (WindowEx.read_program_ini(null, en_settings) is Dictionary<string, object> d_settings)
@@ -67,6 +60,19 @@ namespace ns_wt20
 
 			load_sabe();
 			update_sabe_vars();
+		}
+
+		/// <summary> load_master_data; a failure is reported and the program goes on (at the start and after a new connection) </summary>
+		public static void load_master_data_or_report()
+		{
+			try
+			{
+				load_master_data();
+			}
+			catch (Exception ex)
+			{
+				ts_ui_tools.exception_box(ex, "Die Stammdaten konnten nicht geladen werden (Datenbank > Verbindung...).");
+			}
 		}
 
 		/// <summary> the clerk: from the database by the id of the settings (else the first one), in local mode from the program ini </summary>

@@ -61,6 +61,14 @@ namespace ns_wt20
             this.edt_prefix.Text = s;
             this.prefix = s;
             }
+        /// <summary> die Liste auf der aktuellen Datenbankverbindung, wieder mit dem Präfix des Sachbearbeiters gefiltert </summary>
+        public void assign_connection()
+            {
+            this.data_grid.assign_dbt(ts_matdb.connection, to_vorgang.static_prop);
+            this._prefix = null; // der Filter gilt für die neue Tabelle erneut
+            this.set_prefix1(ts_wt_main.sachbearbeiter.prefix);
+            }
+
         private void edt_prefix_TextChanged(object sender, TextChangedEventArgs e)
             {
             this.prefix = this.edt_prefix.Text;

@@ -42,6 +42,7 @@ public partial class frm_connection : WindowEx, ti_transfer_data<to_connection_i
                 result = ts_wpf_tools.edit<frm_connection, to_connection_info>(null, ref connection_info);
                 if (result == ModalResult.Ok) {
                     ts_matdb.connection = null;
+                    ts_matdb.dbt_is_local = false;  // nach einem Start ohne Datenbank: sonst versucht init_db keine Verbindung
                     ts_matdb.constr = ts_matdb.get_constr(connection_info.con);
                     ts_matdb.init_db(false);
 
