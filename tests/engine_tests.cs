@@ -126,6 +126,17 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void tw_dim_data_give_their_json_text()
+		{
+			var WT = new to_tw_dim.WT_Daten { b = 1 * m, n_l = 4, Gegenstrom = true };
+			var d = (Dictionary<string, object>)fastJSON.JSON.Parse(WT.as_json);
+			Assert.Equal(WT.b.ToString(), d["b"]);
+			Assert.Equal(4L, d["n_l"]);
+			Assert.Equal(true, d["Gegenstrom"]);
+			Assert.False(d.ContainsKey("as_json"));
+		}
+
+		[Fact]
 		public void fl_design_keeps_its_filter_limits()
 		{
 			var WT = geometrie(1, 10);

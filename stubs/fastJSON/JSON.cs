@@ -3,8 +3,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 
 namespace fastJSON
 {
@@ -19,8 +21,22 @@ namespace fastJSON
 			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => writer.WriteValue(value.ToString());
 		}
 
+		/// <summary> as fastJSON: fields and properties with a setter; a property without one (such as as_json) is left out </summary>
+		class member_resolver : DefaultContractResolver
+		{
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)
+			{
+				var p = base.CreateProperty(member, ms);
+				if (member is PropertyInfo pi && !pi.CanWrite)
+					p.Ignored = true;
+				return p;
+			}
+		}
+		static readonly member_resolver resolver = new member_resolver();
+
 		static JsonSerializerSettings settings(Formatting f) => new JsonSerializerSettings {
 			Formatting = f,
+			ContractResolver = resolver,
 			ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
 			Converters = { new value_converter() },
 		};
