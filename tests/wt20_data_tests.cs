@@ -78,5 +78,18 @@ namespace wt20_tests
 		{
 			hwtdb_tests.database_then_json_copies(check_master_data, () => ts_wt_main.l_kernrohr.Clear());
 		}
+
+		[Fact]
+		public void cooler_input_of_sub_wt_keeps_medium_and_materials_through_its_file()
+		{
+			db_tests.use_database();
+			ts_wt_main.load_master_data();
+			var data = new to_kuehler_input { medium = ts_wt_main.get_med("Antifrogen L"), rohr_mat = ts_wt_main.mat_Cu, lam_mat = ts_wt_main.mat_Al };
+			var back = new to_kuehler_input();
+			back.extract_dict((Dictionary<string, object>)fastJSON.JSON.Parse(fastJSON.JSON.ToJSON(data.as_dict())));
+			Assert.Same(data.medium, back.medium);
+			Assert.Same(data.rohr_mat, back.rohr_mat);
+			Assert.Same(data.lam_mat, back.lam_mat);
+		}
 	}
 }

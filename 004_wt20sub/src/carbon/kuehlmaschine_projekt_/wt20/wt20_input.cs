@@ -127,6 +127,10 @@ namespace ns_wt20
             d.try_get_dict(en_lam_strukt, ref lam_strukt);
             d.try_get_dict(en_lam_extra, ref lam_extra, Dim.mm);
             d.try_get_dict(en_lam_abstand, ref lam_abstand, Dim.mm);
+            string s = "";
+            if (d.try_get_dict(en_medium, ref s)) medium = ts_wt_main.get_med(s) ?? medium;
+            if (d.try_get_dict(en_rohr_mat, ref s)) rohr_mat = ts_wt_main.get_mat(s, rohr_mat);
+            if (d.try_get_dict(en_lam_mat, ref s)) lam_mat = ts_wt_main.get_mat(s, lam_mat);
         }
 
     }
