@@ -35,6 +35,7 @@ namespace ns_tools {
 
 		/// <summary> shows an exception with a leading text; details adds the inner exceptions and the stack </summary>
 		public static void exception_box(Exception ex, string msg = "", bool details = true) {
+			if (ex == null) return;
 			string s = string.IsNullOrEmpty(msg) ? "" : msg + "\r\n\r\n";
 			s += ex.Message;
 			if (details) {

@@ -84,6 +84,7 @@ namespace ns_wt20
             res.med = data.med;
             res.med_konz = data.med_konz;
             res.med_volstrom = data.med_volstrom;
+            res.med_masstrom = data.med_masstrom;
             res.med_temp_ein = data.med_temp_ein;
         }
 

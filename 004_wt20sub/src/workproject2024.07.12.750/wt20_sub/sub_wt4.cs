@@ -661,8 +661,8 @@ namespace ns_wt20
             Dim rohr_mat_querschnitt = kernrohr?.rohr_material_querschnitt ?? 0.0 * mm2;
             Dim rohr_weight = rohr_tot_length * rohr_mat_querschnitt * rohr_density;
             // rohre kosten nur materialien
-            Dim price_per_rohr_kg = kernrohr?.price_per_kg ?? 0.0 * currency;
-            Dim price_per_rohr_m = 0.0 * currency;
+            Dim price_per_rohr_kg = kernrohr?.price_per_kg ?? 0.0 * currency / kg;
+            Dim price_per_rohr_m = 0.0 * currency / m;
             output.rohr_price = rohr_weight * price_per_rohr_kg + rohr_tot_length * price_per_rohr_m;
             output.rohr_gew = rohr_weight;
             //
