@@ -147,14 +147,15 @@ INSERT INTO `material1` (`key`, `zwtkey`, `name`, `short_name`, `density`, `heat
 ('Fe', '', 'Stahl', 'St', 7854, 60.5, 434, 'unlegierter Stahl (C-Stahl, Mn ≤ 1 %, Si ≤ 0,1 %); Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1.', 1, 1, 1, 1, 1, 1, '', '', 0, '0', '3003', 10),
 ('FeZn', '', 'Stahl verzinkt', 'St verz.', 7854, 60.5, 434, 'verzinktes Stahlblech: Werte des Grundwerkstoffs unlegierter Stahl (Werte bei 20 … 27 °C nach Incropera/DeWitt, Fundamentals of Heat and Mass Transfer, Tab. A.1), die dünne Zinkschicht ist vernachlässigt.', 0, 0, 1, 0, 0, 1, '', '', 0, '0', '3001', 10);
 
-DELETE FROM `q_collector3` WHERE `key` IN ('Cu28', 'Cu35', 'Cu42', 'Cu54', 'Cu76', 'Cu89');
+DELETE FROM `q_collector3` WHERE `key` IN ('Cu28', 'Cu35', 'Cu42', 'Cu54', 'Cu76', 'Cu89', '42');
 INSERT INTO `q_collector3` (`key`, `name`, `mat_key`, `remarks`, `diameter`, `nenndurchmesser`, `thickness`, `zurollzuschlag`, `art_idx`, `art_id`, `active`) VALUES
 ('Cu28', 'Cu-Rohr 28 x 1,0', 'Cu', 'Kupferrohr nach EN 1057', 28, 'DN 25', 1.0, 0, '0', '1001', 1),
 ('Cu35', 'Cu-Rohr 35 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 35, 'DN 32', 1.2, 0, '0', '1001', 1),
 ('Cu42', 'Cu-Rohr 42 x 1,2', 'Cu', 'Kupferrohr nach EN 1057', 42, 'DN 40', 1.2, 0, '0', '1001', 1),
 ('Cu54', 'Cu-Rohr 54 x 1,5', 'Cu', 'Kupferrohr nach EN 1057', 54, 'DN 50', 1.5, 0, '0', '1001', 1),
 ('Cu76', 'Cu-Rohr 76,1 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 76.1, 'DN 65', 2.0, 0, '0', '1001', 1),
-('Cu89', 'Cu-Rohr 88,9 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 88.9, 'DN 80', 2.0, 0, '0', '1001', 1);
+('Cu89', 'Cu-Rohr 88,9 x 2,0', 'Cu', 'Kupferrohr nach EN 1057', 88.9, 'DN 80', 2.0, 0, '0', '1001', 1),
+('42', 'Cu-Rohr 42 x 1,2 (Standard)', 'Cu', 'Kupferrohr nach EN 1057; Sammler einer neuen Position', 42, 'DN 40', 1.2, 0, '0', '1001', 1);
 
 DELETE FROM `q_strings` WHERE `key` IN ('rr', 'lam_abst', 'auto_lam', 'anrede_general', 'anrede_neutral', 'anrede_male', 'anrede_female', 'wrg-std 1', 'kalkulation9');
 INSERT INTO `q_strings` (`key`, `name`, `description`, `comments`, `content`) VALUES
@@ -253,16 +254,18 @@ INSERT INTO `snippet` (`name`, `content`) VALUES
 ('techno_3', 'Medium $med_name, $med_te → $med_ta, $med_fl_vol; Druckverlust Luft $luft_dp, Medium $med_dp'),
 ('techno_preise', 'Preis je Stück $ppeach, Rabatt $Rabatt');
 
-DELETE FROM `kernrohr` WHERE `key` IN ('Cu12', 'Cu15');
+DELETE FROM `kernrohr` WHERE `key` IN ('Cu12', 'Cu15', 'C12x0.35');
 INSERT INTO `kernrohr` (`key`, `name`, `rohr_key`, `mat_key`, `adia_h_org`, `adia_t_org`, `wandst_org`, `aufweitung`, `verzug`, `experimental`, `price_per_kg`) VALUES
 ('Cu12', 'Cu 12 × 0,35', 'R12', 'Cu', 12, 12, 0.35, 0.25, 0, b'0', 9.5),
-('Cu15', 'Cu 15 × 0,40', 'R15', 'Cu', 15, 15, 0.4, 0.3, 0, b'0', 9.5);
+('Cu15', 'Cu 15 × 0,40', 'R15', 'Cu', 15, 15, 0.4, 0.3, 0, b'0', 9.5),
+('C12x0.35', 'Cu 12 × 0,35 (Standard)', 'R12', 'Cu', 12, 12, 0.35, 0.25, 0, b'0', 9.5);
 
-DELETE FROM `lamelle` WHERE `key` IN ('L30x26', 'L25x22', 'L38x33');
+DELETE FROM `lamelle` WHERE `key` IN ('L30x26', 'L25x22', 'L38x33', '12:30x26v1');
 INSERT INTO `lamelle` (`key`, `name`, `rohr_key`, `raster_h`, `raster_t`, `fluchtend`, `glattrohr`, `fin_form`, `fin_form_short`, `suffix`, `experimental`, `strukturaufschlag`, `stanz_area`, `min_rah_addon`, `rah_o`, `rah_u`, `rah_l`, `rah_r`, `sd_nu_c`, `sd_nu_n`, `c_xi`, `sd_r`) VALUES
 ('L30x26', '30 × 26 versetzt, gewellt', 'R12', 30, 26, b'0', b'0', 'gewellt', 'W', '', b'0', 1.0, 122.7, 10, 20, 20, 30, 30, 0.31, 0.625, 10.5, 0.81),
 ('L25x22', '25 × 22 fluchtend, glatt', 'R12', 25, 22, b'1', b'0', 'glatt', 'G', 'F', b'0', 0, 122.7, 10, 20, 20, 30, 30, 0.31, 0.625, 10.5, 0.81),
-('L38x33', '38 × 33 versetzt, gewellt', 'R15', 38, 33, b'0', b'0', 'gewellt', 'W', '', b'0', 1.2, 188.7, 12, 25, 25, 35, 35, 0.31, 0.625, 10.5, 0.81);
+('L38x33', '38 × 33 versetzt, gewellt', 'R15', 38, 33, b'0', b'0', 'gewellt', 'W', '', b'0', 1.2, 188.7, 12, 25, 25, 35, 35, 0.31, 0.625, 10.5, 0.81),
+('12:30x26v1', '30 × 26 versetzt, gewellt (Standard)', 'R12', 30, 26, b'0', b'0', 'gewellt', 'W', '', b'0', 1.0, 122.7, 10, 20, 20, 30, 30, 0.31, 0.625, 10.5, 0.81);
 
 DELETE FROM `coating` WHERE `key` IN ('', 'EP');
 INSERT INTO `coating` (`key`, `name`, `typ_suffix`, `dicke`, `wleitf`) VALUES
@@ -272,13 +275,17 @@ INSERT INTO `coating` (`key`, `name`, `typ_suffix`, `dicke`, `wleitf`) VALUES
 DELETE FROM `fitting_kind` WHERE `key` IN ('LN', 'AG', 'FL');
 INSERT INTO `fitting_kind` (`key`, `name`) VALUES ('LN', 'Lötnippel'), ('AG', 'Außengewinde'), ('FL', 'Flansch');
 
-DELETE FROM `fitting` WHERE `key` IN ('AG28', 'AG35', 'AG42', 'FL54', 'FL76');
+DELETE FROM `fitting` WHERE `key` IN ('AG28', 'AG35', 'AG42', 'FL54', 'FL76', 'LN28', 'LN35', 'LN42', 'LN54');
 INSERT INTO `fitting` (`key`, `name`, `kind_key`, `sub_key`, `diameter_insert`, `weight`, `price_per_unit`) VALUES
 ('AG28', 'Außengewinde R 3/4"', 'AG', '3/4', 28, 0.15, 6.8),
 ('AG35', 'Außengewinde R 1"', 'AG', '1', 35, 0.22, 8.9),
 ('AG42', 'Außengewinde R 1 1/4"', 'AG', '1 1/4', 42, 0.31, 11.5),
 ('FL54', 'Flansch DN 50', 'FL', 'DN50', 54, 2.8, 38),
-('FL76', 'Flansch DN 65', 'FL', 'DN65', 76, 3.9, 49);
+('FL76', 'Flansch DN 65', 'FL', 'DN65', 76, 3.9, 49),
+('LN28', 'Lötnippel 28 mm', 'LN', '28', 28, 0.05, 2.9),
+('LN35', 'Lötnippel 35 mm', 'LN', '35', 35, 0.08, 3.8),
+('LN42', 'Lötnippel 42 mm', 'LN', '42', 42, 0.11, 4.9),
+('LN54', 'Lötnippel 54 mm', 'LN', '54', 54, 0.18, 7.2);
 
 DELETE FROM `artikel` WHERE `art_nr` IN (1001, 2001, 2002, 3001, 3002, 3003, 9001);
 INSERT INTO `artikel` (`art_nr`, `name`, `price`) VALUES

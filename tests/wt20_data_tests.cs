@@ -78,5 +78,22 @@ namespace wt20_tests
 		{
 			hwtdb_tests.database_then_json_copies(check_master_data, () => ts_wt_main.l_kernrohr.Clear());
 		}
+
+		[Fact]
+		public void a_new_heat_exchanger_finds_its_tube_fin_header_and_connection_in_the_database()
+		{
+			db_tests.use_database();
+			ts_wt_main.load_master_data();
+			ts_wt_main.wt_calc_options = ts_wt_main.wt_calc_options ?? new to_wt_calc_options();  // as the start sets them
+			var geo = new to_geo_wt5();
+			Assert.Contains(geo.rohr_obj, ts_wt_main.l_kernrohr);
+			Assert.True(geo.rohr_idia > 0 * Dim.mm);
+			Assert.Contains(geo.lamelle_obj, ts_wt_main.l_lamelle);
+			Assert.Equal(geo.rohr_obj.rohr_key, geo.lamelle_obj.rohr_key);
+			var sam = ts_wt_main.l_sammler.Single(s => s.key == geo.sammler_key);
+			Assert.Contains(ts_wt_main.l_fitting_kind, k => k.key == geo.ansch_typ);
+			// the header list of sub_wt5 (update_cmb_sam_dia) holds the headers with a fitting of the connection type
+			Assert.Contains(ts_wt_main.l_fitting, f => f.kind_key == geo.ansch_typ && (f.diameter_insert - sam.diameter).abs() < 1 * Dim.mm);
+		}
 	}
 }

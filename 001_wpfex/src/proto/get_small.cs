@@ -1008,7 +1008,7 @@ namespace ns_wpf_ex
         {
             var v = double2dim(newValue);
 
-            ValueDim = v ?? ZeroDim;
+            SetCurrentValue(ValueDimProperty, v ?? ZeroDim);  // keeps a one-way binding (a local value would replace it)
 
             if (ValueDim.dim_eq(0))
             {

@@ -7,7 +7,7 @@ namespace ns_wt20 {
   /// <summary>
   /// Einbauart des Wärmetauschers
   /// </summary>
-  public enum tq_einbau { Kanaleinbau, Kammergehäuse, Geräteeinbau, Bundkragen, geraet }
+  public enum tq_einbau { Kanaleinbau, Kammergehäuse, Geräteeinbau, Bundkragen }
 
   /// <summary>
   /// Stand einer Berechnung: neu, geladen, geändert (neu zu rechnen), gerechnet

@@ -166,12 +166,12 @@ namespace ns_wt20
             }
 
             // pressure drop of the tubes of k circuits over the rows of WT: an even number of tubes a circuit, the rest in
-            // circuits of two tubes more; null when there are fewer tubes than two a circuit
+            // circuits of two tubes more; null when there are fewer tubes than two a circuit or an odd number of tubes (no layout)
             Dim druckv_rohre(to_tw_dim1.WT_Daten WT, to_tw_dim1.Randbedingungen RB, int k)
             {
                 var n0 = ts_tools.round_i(WT.n_l) * (geo.RH - geo.RH_frei);
                 var rohre = (n0 / k) & ~1;
-                if (rohre == 0)
+                if (rohre == 0 || n0 % 2 != 0)
                     return null;
                 var kreise2 = (n0 - rohre * k) / 2;
                 return to_tw_dim1.med_druckv(RB.med, RB.Konz, Dim_tools.abs(WT.med_volstrom), theta_Km, geo.LB, WT.d_i, k - kreise2, rohre, kreise2, rohre + 2);

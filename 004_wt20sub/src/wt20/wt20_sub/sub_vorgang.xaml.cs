@@ -318,7 +318,7 @@ namespace ns_wt20
          {
          ts_position.static_id++;
          to_position_wt5 p = new to_position_wt5();
-         p.wt5_data.geo.q_einbau = ( vorgang?.kunde_obj?.GERAETE ?? 0 ) != 0 ? tq_einbau.geraet : default( tq_einbau );
+         p.wt5_data.geo.q_einbau = ( vorgang?.kunde_obj?.GERAETE ?? 0 ) != 0 ? tq_einbau.Geräteeinbau : default( tq_einbau );
          p.init( "WT Wasser/Sole " + ts_position.static_id.ToString() );
          add_pos_rename( p );
          }
