@@ -70,17 +70,21 @@ namespace wt20_tests
 		}
 
 		[Fact]
-		public void heat_recovery_loop_stops_when_both_coils_move_the_same_heat_or_after_50_steps()
+		public void heat_recovery_loop_stops_when_the_shown_recovery_ratio_settles_after_3_steps_or_after_50_steps()
 		{
 			var s = read_schemas().Single(x => x.name == "WRG Kreislaufverbund");
 			Assert.Equal(1, s.usage.s2i());
 			Assert.True(s.active);
-			Func<int, double, double, bool> stop = (steps, q_a, q_z) => !eval(s.terminate, new Dictionary<string, Dim> {
-				{ "main.nr_steps_calculated", (Dim)steps }, { "WTA.leistung", q_a * Dim.kW }, { "WTZ.leistung", q_z * Dim.kW } }).is_zero();
-			Assert.False(stop(3, 20, 18));
-			Assert.True(stop(3, 20, 20.05));
-			Assert.True(stop(50, 20, 18));
-			Assert.True(stop(1, 0, 0));     // both air inlets at one temperature: nothing to move
+			// after a step the recovery ratio PHI shows the step before (it computes before the coils act), the supply air
+			// ZTLA the step just done; outside air 5 °C, exhaust air 25 °C (EN 308)
+			Func<int, double, double, bool> stop = (steps, phi_shown, t_zuluft) => !eval(s.terminate, new Dictionary<string, Dim> {
+				{ "main.nr_steps_calculated", (Dim)steps }, { "PHI.value", (Dim)phi_shown }, { "ZTLA.src_xluft__temp", Dim_tools.celsius(t_zuluft) },
+				{ "ZTLE.temp", Dim_tools.celsius(5) }, { "ATLE.temp", Dim_tools.celsius(25) } }).is_zero();
+			Assert.False(stop(1, 0, 16));        // first step from the idle loop: PHI shows 0 %, the next step 55 %
+			Assert.False(stop(1, 0.45, 14));     // nor on the first steps when the ratio holds (Schätzen fits 3 values and more)
+			Assert.False(stop(3, 0.46, 14.3));   // 46 % shown, 46.5 % next
+			Assert.True(stop(3, 0.465, 14.3));   // settled
+			Assert.True(stop(50, 0.46, 14.3));
 
 			// every connection points to another element; the standard operating points ("Standard einsetzen") name its air inlets
 			var l_el = layout(s);
