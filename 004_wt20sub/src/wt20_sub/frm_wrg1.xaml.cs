@@ -942,6 +942,9 @@ namespace ns_wt20 {
 						box.WT_dim = new to_tw_dim1.WT_Daten();
 						box.RB_dim = new to_tw_dim1.Randbedingungen();
 						sub_wt5.extract_tw_dim(data.geo, data.l_betrp[0], ref box.WT_dim, ref box.RB_dim, data.geo.RR, data.geo.lam_teil, data.geo.Kreise, null);
+						// eine Nachrechnung lässt den Medienaustritt offen, eine Auslegung den Mediendurchsatz: die Werte der Position
+						box.RB_dim.theta_KA = box.RB_dim.theta_KA ?? data.l_betrp[0].med_temp_aus;
+						box.RB_dim.m_dot_K  = box.RB_dim.m_dot_K  ?? data.l_betrp[0].med_masstrom;
 
 						box.lbl_title.Text = pos.position.name;
 						box.lbl_typ  .Text = data.geo.wt_typ_string().Replace(" / ", " ");
@@ -1259,10 +1262,11 @@ namespace ns_wt20 {
 								RB.x_LE     = r.luft_prev.box.RB_dim.x_LA;
 							}
 
+							var t_KA_alt       = RB.theta_KA; // die Nachrechnung überschreibt den Austritt in RB
 							box.WT_dim = to_tw_dim1.WT_Nachrechnung(box.WT_dim, RB);
 
-							var t_KA           = box.WT_dim.Gegenstrom ? box.WT_dim.RR.First().Value.t_K1 : box.WT_dim.RR.Last().Value.t_K2;
-							sum_delta_t2      += Dim_tools.pow2(t_KA - RB.theta_KA);
+							var t_KA           = box.WT_dim.Gegenstrom ? box.WT_dim.RR.First().Value.t_K2 : box.WT_dim.RR.Last().Value.t_K2;
+							sum_delta_t2      += Dim_tools.pow2(t_KA - t_KA_alt);
 
 							RB.theta_KA        = t_KA;
 							RB.theta_LA        = box.WT_dim.RR.Last().Value.t_L2;
@@ -1284,7 +1288,7 @@ namespace ns_wt20 {
 						if (!b.RB_dim.med_fix) {
 
 							var cp        = to_tw_dim1.Wärmekapazität_K(b.RB_dim.med, b.RB_dim.Konz, sum_t_KE);
-							var     delta_v = 1/m_dot_K_rz;
+							var     delta_v = net.Count/m_dot_K_rz; // mittlerer Wärmekapazitätsstrom (harmonisch) der WTs im Kreis
 							var     m_dot_K = delta_v/cp;
 
 							// Begrenzung anhand des Mediums, auf den jeder WT angewiesen ist
