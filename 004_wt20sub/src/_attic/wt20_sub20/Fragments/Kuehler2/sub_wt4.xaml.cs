@@ -67,10 +67,10 @@ namespace ns_wt20
 
 				if (data.nachrechnung)
 				{
-					edt_luft_relfeu_aus.ValueDim = (Dim)WT.RR[WT.n_l].phi_L2;
-					edt_med_temp_aus.ValueDim = celsius(WT.Gegenstrom ? WT.RR[1].t_K1 : WT.RR[WT.n_l].t_K2);
-					edt_luft_temp_aus.ValueDim = celsius(WT.RR[WT.n_l].t_L2);
-					edt_luft_absfeu_aus.ValueDim = (Dim)WT.RR[WT.n_l].x_L2;
+					edt_luft_relfeu_aus.ValueDim = (Dim)WT.RR[WT_segments].phi_L2;
+					edt_med_temp_aus.ValueDim = celsius(WT.Gegenstrom ? WT.RR[1].t_K2 : WT.RR[WT_segments].t_K2);
+					edt_luft_temp_aus.ValueDim = celsius(WT.RR[WT_segments].t_L2);
+					edt_luft_absfeu_aus.ValueDim = (Dim)WT.RR[WT_segments].x_L2;
 				}
 				else
 				{
@@ -339,10 +339,10 @@ namespace ns_wt20
 
 				if (data.nachrechnung)
 				{
-					edt_luft_relfeu_aus.ValueDim = (Dim)WT.RR[WT.n_l].phi_L2;
-					edt_med_temp_aus.ValueDim = WT.Gegenstrom ? WT.RR[1].t_K1 : WT.RR[WT.n_l].t_K2;
-					edt_luft_temp_aus.ValueDim = WT.RR[WT.n_l].t_L2;
-					edt_luft_absfeu_aus.ValueDim = (Dim)WT.RR[WT.n_l].x_L2;
+					edt_luft_relfeu_aus.ValueDim = (Dim)WT.RR[WT_segments].phi_L2;
+					edt_med_temp_aus.ValueDim = WT.Gegenstrom ? WT.RR[1].t_K2 : WT.RR[WT_segments].t_K2;
+					edt_luft_temp_aus.ValueDim = WT.RR[WT_segments].t_L2;
+					edt_luft_absfeu_aus.ValueDim = (Dim)WT.RR[WT_segments].x_L2;
 				}
 				else
 				{
