@@ -125,6 +125,51 @@ namespace wt20_tests
 			Assert.True(Q_Luft(WT_n, RB_n) <= 1.5 * Q_soll);
 		}
 
+		// the medium loop of the WRG designer (frm_wrg, "dim"): exhaust air 25 °C and outside air 5 °C, 6 rows each, water 1000 kg/h
+		[Fact]
+		public void heat_recovery_loop_settles_at_the_flow_it_was_rated_with_and_moves_the_same_heat_through_both_boxes()
+		{
+			var m_dot = 1000 * kg / hour;
+			var l_box = new[] { 25.0, 5.0 }.Select(t_LE => {
+				var RB = new to_tw_dim.Randbedingungen {
+					p_ges = 101325 * Pa, V_dot_L = 1 * m3 / s, theta_LE = Dim_tools.celsius(t_LE), phi_LE = 0.5, Kühlmittel_Typ = to_medium.med_wasser_key,
+					m_dot_K = m_dot, V_dot_K = m_dot / (1000 * kg / m3), theta_KA = Dim_tools.celsius(15),
+				};
+				RB.x_LE = to_tw_dim.Abs_Feuchte(RB.p_ges, RB.theta_LE, RB.phi_LE);
+				RB.m_dot_L = RB.V_dot_L * to_tw_dim.Dichte_trL(RB.p_ges, RB.theta_LE, RB.x_LE);
+				var g = geometrie(6, 10);
+				return (WT: new to_tw_dim.WT_Daten { b = g.b, h = g.h, d_a = g.d_a, d_i = g.d_i, lambda_G = g.lambda_G, s_q = g.s_q, s_l = g.s_l,
+					delta_R = g.delta_R, t_R = g.t_R, lambda_R = g.lambda_R, n_q = (int)g.n_q, n_l = (int)g.n_l, Kreise_K = (int)g.Kreise_K, Gegenstrom = true }, RB);
+			}).ToArray();
+
+			int passes = 0;
+			for (var p_DeltaT = 1 * K2; p_DeltaT >= Dim_tools.pow2(0.01 * K); ++passes)
+			{
+				Assert.True(passes < 20, "the loop settles");
+				p_DeltaT = 0 * K2;
+				var p_one_over_k_A = 0 * (K / W);
+				var p_mean = 0 * K;
+				for (int i = 0; i < l_box.Length; ++i)
+				{
+					var RB = l_box[i].RB;
+					RB.theta_KE = l_box[(i + l_box.Length - 1) % l_box.Length].RB.theta_KA;
+					p_DeltaT += ts_wrg_kreis.nachrechnen(ref l_box[i].WT, RB, 1);
+					p_one_over_k_A += 1 / (l_box[i].WT.Q_dot_ges / (RB.theta_KE - RB.theta_KA)).abs();
+					p_mean += RB.theta_KE;
+				}
+				var cp = to_tw_dim.Wärmekapazität_K(to_medium.med_wasser_key, 0, p_mean / l_box.Length);
+				foreach (var b in l_box)
+				{
+					b.RB.m_dot_K = ts_wrg_kreis.durchsatz(l_box.Length, p_one_over_k_A, cp);
+					b.RB.V_dot_K = b.RB.m_dot_K / to_tw_dim.Dichte_K(to_medium.med_wasser_key, 0, b.RB.theta_KE);
+				}
+			}
+
+			near(m_dot, l_box[0].RB.m_dot_K, 0.02);
+			Assert.True(l_box[0].WT.Q_dot_ges.abs() > 10 * kW);
+			near(l_box[0].WT.Q_dot_ges.abs(), l_box[1].WT.Q_dot_ges.abs(), 0.02);
+		}
+
 		[Fact]
 		public void tw_dim_data_give_their_json_text()
 		{

@@ -1387,9 +1387,10 @@ namespace ns_wt20
 							var min_seg = Dim_tools.dim2r(ts_wt_main.wt_calc_options.mm_segment.min);
 							int max_segl = Math.Max(1, (int)Math.Ceiling(min_seg / wt.box.WT.n_l));
 
+							double t_KA_alt = wt.box.RB.theta_KA; // die Nachrechnung überschreibt den Austritt in RB
 							wt.box.WT = wt.box.WT.WT_Nachrechnung(wt.box.RB, max_segl, false);
-							double t_KA = wt.box.WT.Gegenstrom ? wt.box.WT.RR.First().Value.t_K1 : wt.box.WT.RR.Last().Value.t_K2;
-							sum_dev += (t_KA - wt.box.RB.theta_KA).pow2();
+							double t_KA = wt.box.WT.Gegenstrom ? wt.box.WT.RR.First().Value.t_K2 : wt.box.WT.RR.Last().Value.t_K2;
+							sum_dev += (t_KA - t_KA_alt).pow2();
 							wt.box.RB.theta_KA = t_KA;
 							wt.box.RB.theta_LA = wt.box.WT.RR.Last().Value.t_L2;
 							wt.box.RB.x_LA = wt.box.WT.RR.Last().Value.x_L2;
@@ -1434,14 +1435,7 @@ namespace ns_wt20
 								var min_seg = Dim_tools.dim2r(ts_wt_main.wt_calc_options.mm_segment.min);
 								int max_segl = ts_tools.max(1, (int)Math.Ceiling(min_seg / wt.box.WT.n_l));
 
-								wt.box.WT_dim = wt.box.WT_dim.WT_Nachrechnung(RB, max_segl, false);
-
-								var t_KA = wt.box.WT_dim.Gegenstrom ? wt.box.WT_dim.RR.First().Value.t_K1 : wt.box.WT_dim.RR.Last().Value.t_K2;
-								p_DeltaT += (t_KA - RB.theta_KA).pow2();
-
-								RB.theta_KA = t_KA;
-								RB.theta_LA = wt.box.WT_dim.RR.Last().Value.t_L2;
-								RB.x_LA = wt.box.WT_dim.RR.Last().Value.x_L2;
+								p_DeltaT += ts_wrg_kreis.nachrechnen(ref wt.box.WT_dim, RB, max_segl);
 
 								RB.phi_LA = ts_tools.invert_fn(F => sub_wt4.Abs_Feuchte(RB.p_ges, RB.theta_LA, F), RB.x_LA, 0, 1);
 
@@ -1460,8 +1454,7 @@ namespace ns_wt20
 							if (!RB1.med_fix)
 							{
 								var cp = to_tw_dim.Wärmekapazität_K(RB1.Kühlmittel_Typ, RB1.Konz, p_mean);
-								var dT = 1 / p_one_over_k_A;
-								var m_dot_K = dT / cp;
+								var m_dot_K = ts_wrg_kreis.durchsatz(l_wt.Count(), p_one_over_k_A, cp);
 
 								// untere und obere Grenzen 
 								var min_flow = 0 * Dim.kg / Dim.s;
