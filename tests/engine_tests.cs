@@ -160,5 +160,21 @@ namespace wt20_tests
 				Assert.Equal(r.WT.Flächenreserve, Dim_tools.dim2r(r.extra.reservefläche), 9);
 			}
 		}
+
+		[Fact]
+		public void fl_design_offers_no_design_with_an_odd_tube_count()
+		{
+			var WT = geometrie(1, 10);
+			WT.n_q = 25;  // odd with an odd number of rows: sub_wt5's calc_verschaltung lays out circuits of an even number of tubes only
+			WT.sam_obj = new to_dbt_collector { diameter = 42.4 * mm, thickness = 2 * mm };
+			WT.sam_fix = true;
+			var RB = luft(0, 0.5, 80, 0 * kg / s);
+			RB.theta_LA = Dim_tools.celsius(30);
+			RB.theta_KA = Dim_tools.celsius(60);
+			var filter = new to_auslegung_fl.Filterdaten { reserve_min = 0.05, reserve_max = 0.5, Mediumdruck_Erhitz = 20 * kPa, max_Rohrreihen = 6 };
+			to_auslegung_fl.Auslegen_Click(WT, RB, filter, 5, d => null, null, out var l_res);
+			Assert.NotEmpty(l_res);
+			Assert.All(l_res, r => Assert.Equal(0, ts_tools.round_i(r.WT.n_l) * r.WT.n_q % 2));
+		}
 	}
 }

@@ -327,7 +327,7 @@ namespace ns_wt20
 			{
 				Mediumdruck = WT.KVS ? (Kühler ? filter.Mediumdruck_Kuhler_KVS : filter.Mediumdruck_Erhitz_KVS) : (Kühler ? filter.Mediumdruck_Kuhler : filter.Mediumdruck_Erhitz);
 
-				if (!(Medien_Ergebnisse[round_i(WT.n_l)].Druckverlust > 1.3 * Mediumdruck))
+				if (!(Medien_Ergebnisse[round_i(WT.n_l)].Druckverlust > 1.3 * Mediumdruck) && Medien_Ergebnisse[round_i(WT.n_l)].Leerrohr == 0)   // mit Leerrohr (ungerade Rohranzahl) keine Verschaltung
 				{
 					if (!WT.t_R_fix)
 					{
