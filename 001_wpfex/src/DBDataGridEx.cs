@@ -367,6 +367,13 @@ namespace ns_wpf_ex
 
                     if (!string.IsNullOrEmpty(_search_string))
                         internal_search(_search_string);
+                    else
+                        {
+                        set_filter(public_filter,"");
+                        proxy.clear_cache();
+                        proxy.display_idx=proxy.reverse ? (proxy.nr_rows-1) : 0;
+                        proxy.start_engine(new tle_db_cache(),false);
+                        }
                     }
                 }
             }
