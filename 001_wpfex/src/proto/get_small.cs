@@ -800,7 +800,10 @@ namespace ns_wpf_ex
 
                     if (r == tq_read_result.eof)
                     {
-                        master.signal_eof();
+                        lock (master)
+                        {
+                            master.signal_eof();
+                        }
                     }
                 }
                 catch (Exception ex)
