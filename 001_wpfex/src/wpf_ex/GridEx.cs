@@ -82,7 +82,8 @@ namespace ns_wpf_ex
 
 
     protected override void OnRender( DrawingContext dc )
-    { if ( l_horizontal != null )
+    { base.OnRender( dc );
+      if ( l_horizontal != null )
       { int index = 0; // vertical lines
         foreach( ColumnDefinition column in ColumnDefinitions )
         { if ( l_horizontal.Contains( index ) )
@@ -130,7 +131,6 @@ namespace ns_wpf_ex
       if ((visibility & GridLinesVisibilityEnum.Bottom) != 0)
         dc.DrawLine(new Pen(GridLineBrush, GridLineThickness), new Point(0, ActualHeight), new Point(ActualWidth, ActualHeight));
 
-      base.OnRender( dc );
     } // end OnRender
   }
 }
