@@ -76,7 +76,7 @@ public static partial class ts_media_properties {
     double _x = _T.as_celsius();
     double _y =(-0.0040024*_x-0.71273)*_x+146.76;
 
-    return _y *kg/l;
+    return _y *kJ/kg;
     }
  
 
