@@ -109,7 +109,7 @@ namespace ns_tools {
 				new to_textbox_op{ text="" } , // divider
 				new to_textbox_op{ text="Alles markieren",
 					f = tbx => tbx.SelectAll(),
-					enabled = i_text.SelectionLength != 0} ,
+					enabled = true} ,
 			};
 		}
 
