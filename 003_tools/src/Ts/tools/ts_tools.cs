@@ -95,8 +95,8 @@ namespace ns_tools
 			var sb = new StringBuilder();
 			sb.Append(a[0].TrimEnd());
 			for (int i=1; i+1<a.Length; i++)
-				sb.Append(a[i].Trim());
-			sb.Append(a[a.Length-1].TrimStart());
+				sb.Append(' ').Append(a[i].Trim());
+			sb.Append(' ').Append(a[a.Length-1].TrimStart());
 			
 			return sb.ToString();
 		}
