@@ -139,6 +139,7 @@ namespace ns_tools {
 			}
 
 			bool has_dec = false;
+			bool has_digit = false;
 			int i = (s[0] == '-') ? 1 : 0;
 			int n = s.Length;
 			while (i < n) {
@@ -151,12 +152,14 @@ namespace ns_tools {
 					has_dec = true;
 				} else if (!is_digit(c)) {
 					return false;
+				} else {
+					has_digit = true;
 				}
 
 				i = i + 1;
 			}
 
-			return true;
+			return has_digit;
 		}
 
 		public static double as_num(string s, char dec) {
