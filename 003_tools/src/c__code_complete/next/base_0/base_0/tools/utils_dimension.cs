@@ -94,7 +94,7 @@ namespace ns_tools {
 		}
 
 		public static Dim harmonic_mean(IEnumerable<Dim> a) {
-			Dim r = a.First() * 0d;
+			Dim r = 0d;
 			foreach (Dim x in a) {
 				r += 1d / x;
 			}
@@ -123,7 +123,7 @@ namespace ns_tools {
 		}
 
 		public static Dim hypot(IEnumerable<Dim> a) {
-			Dim r = a.First() * 0;
+			Dim r = Dim_tools.pow2(a.First()) * 0;
 			foreach (Dim x in a) {
 				r = r + Dim_tools.pow2(x);
 			}
