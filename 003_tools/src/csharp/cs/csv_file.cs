@@ -104,7 +104,7 @@ namespace ns_tools
 			}
 			else if (valueType is double)
 			{
-				return Double.Parse(value.Trim().Replace(",", ""));
+				return Double.Parse(value.Trim().Replace(",", ""), System.Globalization.CultureInfo.InvariantCulture);
 			}
 			else if (valueType is Boolean)
 			{
