@@ -383,6 +383,10 @@ namespace ns_tools
 				{
 					if (disposing)
 					{
+						if (o_thread != null && o_thread.IsAlive)
+						{
+							wait_end();
+						}
 						if (o_ev != null)
 						{
 							o_ev.Dispose();
