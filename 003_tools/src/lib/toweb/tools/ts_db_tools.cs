@@ -853,6 +853,7 @@ namespace ns_tools
               if (f_action(g))
               {
                 b_exit = true;
+                break;
               }
             }
           });
