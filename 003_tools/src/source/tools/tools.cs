@@ -721,6 +721,22 @@ namespace ns_tools
     {
       static ExpressionInterceptor interceptor = get_interceptor();
 
+      private class root_replacer : ExpressionVisitor
+      {
+        public QueryProvider provider;
+        public Expression    replacement;
+
+        protected override Expression VisitConstant(ConstantExpression node)
+        {
+          var q = node.Value as IQueryable;
+
+          if (q != null && q.Provider == provider)
+            return replacement;
+
+          return base.VisitConstant(node);
+        }
+      }
+
       static ExpressionInterceptor get_interceptor()
       {
         ExpressionInterceptor icept = new ExpressionInterceptor();
@@ -805,9 +821,13 @@ namespace ns_tools
 
       public override object Execute(Expression expression)
       {
-        var ex = interceptor.Visit(expression);
+        var p = Expression.Parameter(typeof(IEnumerable));
 
-        var fa = Expression.Lambda<Func<IEnumerable, IEnumerable>>(ex, Expression.Parameter(typeof(IEnumerable)));
+        var src = Expression.Call(typeof(Queryable), "AsQueryable", new[] { typeof(T) }, Expression.Convert(p, typeof(IEnumerable<T>)));
+
+        var ex = interceptor.Visit(new root_replacer { provider = this, replacement = src }.Visit(expression));
+
+        var fa = Expression.Lambda<Func<IEnumerable, IEnumerable>>(ex, p);
 
         var fe= fa.Compile();
 
