@@ -77,9 +77,11 @@ namespace ns_tools {
 
 			var l_used = new HashSet<string>();
 
+			var l_pend = new HashSet<string>(l_needed);
 			// find first calc candidate
 			var cand_key = l_needed.First();
 			l_needed.Remove(cand_key);
+			l_pend.Remove(cand_key);
 
 			while(!ts_tools.IsNullOrEmpty(l_calc)) { // next iteration
 				// more to calc
@@ -99,6 +101,10 @@ namespace ns_tools {
 						cand_key = used;
 						break;
 					}
+				}
+				if(cand_key == "" && l_pend.Count > 0) {
+					cand_key = l_pend.First();
+					l_pend.Remove(cand_key);
 				}
 				if(cand_key == "") { break; }
 				l_calc = l_next;
