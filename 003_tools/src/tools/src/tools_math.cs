@@ -988,13 +988,13 @@ public static int cmp_string_num(string a, string b, bool allow_negative, Func<s
 		RES = (i - bi).CompareTo( (j- bj) );
 		if(0 != RES) return RES; // unequal length of number segments 
 		RES = string.CompareOrdinal
-			(reverse(substring(a, bi, i - bi)), reverse(substring(b, bj, j - bj)));
+			(substring(a, bi, i - bi), substring(b, bj, j - bj));
 		
 		if(0 != RES) return RES;
 		RES = (bj - sj).CompareTo(bi - si); // number with more leading zeroes is smaller 
 		if (0 != RES) { return RES; }
 	}
-	return 0;
+	return (len_a - i).CompareTo(len_b - j);
 }
 
 // wrap in double quotes, doubling inner double quotes
