@@ -298,8 +298,9 @@ namespace ns_tools {
 				if (is_name_start(pos)) {
 					string name = read_name();
 					if (take(":=")) {
+						var rhs = parse_expr();
 						if (!d_local.TryGetValue(name, out var v)) d_local[name] = v = Expression.Variable(typeof(Dim), name);
-						return Expression.Assign(v, parse_expr());
+						return Expression.Assign(v, rhs);
 					}
 				}
 				pos = start;
