@@ -34,7 +34,7 @@ namespace ns_tools {
 			var g = 0;
 			var c = 0;
 
-			do {
+			while(g < generated.getRows().Count && c < compareTo.getRows().Count) {
 				var row = generated.getRows()[g];
 				var compareRow = compareTo.getRows()[c];
 
@@ -51,13 +51,13 @@ namespace ns_tools {
 
 				if(g < generated.getRows().Count && c < compareTo.getRows().Count) {
 					assertEquals("Row " + g + " number of cells", compareRow.Length, row.Length);
-					for(var j = 0; j < row.Length; j++) {
+					for(var j = 0; j < Math.Min(row.Length, compareRow.Length); j++) {
 						assertSloppyEquals("Row G:" + g + "==C:" + c + ", Col " + j + " (" + compareTo.getHeader()[j] + ") equals", compareRow[j], row[j]);
 					}
 				}
 				g++;
 				c++;
-			} while(g < generated.getRows().Count && c < compareTo.getRows().Count);
+			}
 
 			return this.errors.Count == 0;
 		}
