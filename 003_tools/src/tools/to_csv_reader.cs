@@ -111,7 +111,7 @@ namespace ns_tools {
 					line = ls.readLine();
 				}
 			} while(inside && line != null);
-			if(cell.Length > 0) {
+			if(cell.Length > 0 || cells.Count > 0 || line.Length > 0) {
 				cells.Add(cell.ToString());
 			}
 			return cells.ToArray();
