@@ -47,7 +47,7 @@ namespace ns_tools {
 		private void addValue(object value) {
 			if(!this.ignoreColumn[this.currentColumn]) {
 				string str = this.toString(value);
-				if(this.currentColumn != 0) {
+				if(this.ignoreColumn.IndexOf(false) != this.currentColumn) {
 					this.line.Append(this.sep);
 				}
 				if(str != null) {
