@@ -30,6 +30,7 @@ namespace ns_tools {
 
 					stream.Write(buffer, 0, buffer.Length);
 				} catch {
+					throw;
 				}
 			}
 		}
@@ -41,6 +42,7 @@ namespace ns_tools {
 
 					stream.Write(buffer, 0, buffer.Length);
 				} catch {
+					throw;
 				}
 			}
 		}
