@@ -184,7 +184,7 @@ public static partial class ts_tools
     process.StartInfo.RedirectStandardOutput = true;
 
     StringBuilder stdOutput = new StringBuilder();
-    process.OutputDataReceived += (sender, args) => stdOutput.Append(args.Data);
+    process.OutputDataReceived += (sender, args) => { if (args.Data != null) stdOutput.AppendLine(args.Data); };
 
     string stdError = null;
     try
