@@ -55,7 +55,7 @@ namespace ns_wt20 {
 			data_grid.f_allow_del=data_grid.allow_del;
 			data_grid.f_edit_item=(dbt_obj,allow_update) => {
 				var grpos = dbt_obj as to_grpos;
-				grpos.KDNR=KDNR;
+				if(grpos.KDNR==0) grpos.KDNR=KDNR;
 
 				return ts_dbt_tools.create_dbt_form(dbt_obj, allow_update?tq_dialog_mode.edit:tq_dialog_mode.view, "");
 
