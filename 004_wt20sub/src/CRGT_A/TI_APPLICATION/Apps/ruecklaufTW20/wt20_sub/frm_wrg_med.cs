@@ -50,6 +50,7 @@ namespace ns_wt20
 			bool mf = med_fix();
 			data.RB.med_fix = mf;
 			if (mf) {
+				data.RB.theta_KE = this.edt_med_temp.ValueDim;
 				data.RB.V_dot_K = this.edt_med_volstrom.ValueDim;
 				data.RB.m_dot_K = this.edt_med_masstrom.ValueDim;
 				// theta_Ku wird nicht eingelesen, da berechnet
