@@ -443,7 +443,6 @@ namespace ns_wt20
                 d.add_dim(tq_expand_level.betrp, "Bypass (%)", "res_bypass", () => res_bypass, "%", "0.#");
                 d.add_string(tq_expand_level.betrp, "Bypass (Formel)", "s_calc_bypass", () => s_calc_bypass, x => s_calc_bypass = x);
 
-                d.add_dim(tq_expand_level.betrp, "Massenstrom Haupt", "out_med_masstrom", () => res_med_masstrom * (1 - res_bypass), "kg/s", "0.#");
                 d.add_dim(tq_expand_level.betrp, "Massenstrom Bypass", "out_med_masstrom_extra", () => res_med_masstrom * res_bypass, "kg/s", "0.#");
             }
         }

@@ -373,10 +373,10 @@ namespace ns_wt20 {
           d.add_dim(tq_expand_level.betrp, "Ergebnis: Medientemperatur", "out_xmed__temp", () => out_xmed?.med_temp, "°C", "");
         }
         if (supplies_luft_masstrom) {
-          d.add_dim(tq_expand_level.betrp, "Ergebnis: Luftmassenstrom ", "out_luft_masstrom ", () => out_luft_masstrom, "kg/h", "");
+          d.add_dim(tq_expand_level.betrp, "Ergebnis: Luftmassenstrom ", "out_luft_masstrom", () => out_luft_masstrom, "kg/h", "");
         }
         if (supplies_med_masstrom) {
-          d.add_dim(tq_expand_level.betrp, "Ergebnis: Medienmassenstrom ", "out_med_masstrom  ", () => out_med_masstrom, "kg/h", "");
+          d.add_dim(tq_expand_level.betrp, "Ergebnis: Medienmassenstrom ", "out_med_masstrom", () => out_med_masstrom, "kg/h", "");
         }
         if (needs_med_spec) {
           d.add_dim(tq_expand_level.betrp_set, "Quelle: Medienkonzentration", "src_med_spec__konz", () => {
@@ -400,10 +400,10 @@ namespace ns_wt20 {
           d.add_dim(tq_expand_level.betrp, "Quelle: Medientemperatur", "src_xmed__temp", () => src_xmed?.out_xmed.med_temp, "°C", "");
         }
         if (needs_luft_masstrom) {
-          d.add_dim(tq_expand_level.betrp, "Quelle: Luftmassenstrom ", "src_luft_masstrom ", () => src_luft_masstrom?.out_luft_masstrom, "kg/h", "");
+          d.add_dim(tq_expand_level.betrp, "Quelle: Luftmassenstrom ", "src_luft_masstrom", () => src_luft_masstrom?.out_luft_masstrom, "kg/h", "");
         }
         if (needs_med_masstrom) {
-          d.add_dim(tq_expand_level.betrp, "Quelle: Medienmassenstrom ", "src_med_masstrom  ", () => src_med_masstrom?.out_med_masstrom, "kg/h", "");
+          d.add_dim(tq_expand_level.betrp, "Quelle: Medienmassenstrom ", "src_med_masstrom", () => src_med_masstrom?.out_med_masstrom, "kg/h", "");
         }
         d.add_string(tq_expand_level.schema, "Verbergen (Formel)?", "s_hide", () => s_hide, x => s_hide = x);
       }
