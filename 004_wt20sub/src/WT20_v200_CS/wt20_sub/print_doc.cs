@@ -425,6 +425,9 @@ namespace ns_wt20 {
 								} else {
 									curcmd = l.substring(runstart, curpos - runstart);
 									do_cmd(curcmd, tb, runprops_stack, errfile, errline);
+									runstart = curpos;
+									st = tq_ss.initial;
+									i--;
 								}
 								break;
 							case '=':
