@@ -203,7 +203,7 @@ namespace ns_wt20
         }
         public static double dyn_Viskosität_L(double theta)
         {
-            return 1.72436E-05 + 5.04587E-08 * theta - 3.923361E-11 * pow2(theta) + 4.046118E-14 * pow4(theta);
+            return 1.72436E-05 + 5.04587E-08 * theta - 3.923361E-11 * pow2(theta) + 4.046118E-14 * pow3(theta);
         }
         public static double kin_Viskosität_L(double theta)
         {
