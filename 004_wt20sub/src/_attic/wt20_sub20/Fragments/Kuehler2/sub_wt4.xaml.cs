@@ -280,7 +280,7 @@ namespace ns_wt20
 			to_kuehler_input_tw2 data = new to_kuehler_input_tw2();
 			get_data(ref data);
 
-			int ein_kreise = round_i(data.Kreise);
+			int ein_kreise = output.Kreise_K;
 			int rh_kreis = output.n_l * (data.RH - data.RH_frei);
 			int rh_kreis1 = idiv(rh_kreis, ein_kreise);
 
