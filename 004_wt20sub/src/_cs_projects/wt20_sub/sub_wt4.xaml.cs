@@ -477,7 +477,9 @@ namespace ns_wt20
             Dim FH_Kanal = get_H_Räq(WT);
 
             Dim Leistung_tro = luft_masstrom * (luft_enth_ein - luft_enth_aus);
-            Dim luft_temp_log_mean = ts_tools.log_mean(luft_temp_ein - med_temp_aus, luft_temp_aus - med_temp_ein);
+            Dim luft_temp_log_mean = GegenStrom
+                ? ts_tools.log_mean(luft_temp_ein - med_temp_aus, luft_temp_aus - med_temp_ein)
+                : ts_tools.log_mean(luft_temp_ein - med_temp_ein, luft_temp_aus - med_temp_aus);
 
             Dim iter_sqrt = Dim_tools.root2(2f * alpha_ein / (WT.lam_wleitf * WT.lam_staerke));
             double rad_lam = Dim_tools.dim2r(iter_sqrt * FH_Kanal);
