@@ -203,7 +203,7 @@ namespace ns_wt20 {
 		#region handlers
 		void cmb_rohr_SelectionChanged(object sender, SelectionChangedEventArgs e) {
 			cmb_lamelle.Items.Clear();
-			var rr = geo.rohr_obj;
+			var rr = (cmb_rohr.SelectedValue as ComboBoxItem)?.Tag as to_kernrohr ?? custom_rohr;
 			if (rr != null) {
 				foreach (var lam in ts_wt_main.l_lamelle) {
 					if (ts_wt_main.sachbearbeiter.allow_experimental && ts_wt_main.settings.show_experimental || !lam.experimental) {
@@ -227,6 +227,7 @@ namespace ns_wt20 {
 				if (ts_wpf_tools.edit<frm_rohr, to_kernrohr>(null, ref data) == ModalResult.OK) {
 					ts_wt_main.default_custom_rohr = data;
 					custom_rohr = data;
+					geo.rohr_obj = data;
 					modify_program_ini(null, "rohr_custom", ts_wt_main.default_custom_rohr.as_dict());
 				}
 			}
