@@ -68,7 +68,7 @@ namespace ns_wt20 {
 			data.Kreise = ts_tools.round_i(edt_kreise.ValueScaled);
 			data.lam_teil = edt_lam_abst.ValueDim;
 			data.rohr_obj = (cmb_rohr.SelectedItem as ComboBoxItem).Tag as to_kernrohr;
-			data.lamelle_obj = (cmb_lamelle.SelectedItem as ComboBoxItem).Tag as to_lamelle;
+			data.lamelle_obj = (cmb_lamelle.SelectedItem as ComboBoxItem)?.Tag as to_lamelle ?? data.lamelle_obj;
 			data.lam_mat = (cmb_lam_mat.SelectedItem as ComboBoxItem).Tag as to_material;
 			data.HB = edt_rohre_h.ValueScaled * data.raster_h;
 		}
