@@ -599,6 +599,8 @@ namespace ns_wt20
 						WT.AnzRohr_K2 = MESscratch.AnzRohr_K2;
 						WT.Leerrohr = MESscratch.Leerrohr;
 
+						WT.med_volstrom = WT.m_dot_K / Dichte_K(rb.med, rb.Konz, mean(rb.theta_KE, rb.theta_KA));
+
 						WT.Sammler_dp = dp_sammler(WT.med_volstrom, rb.med, rb.Konz, mean(rb.theta_KE, rb.theta_KA), WT.h, WT.Sammler_d_i, 1.2);
 						WT.Delta_p_K = med_druckv(rb.med, rb.Konz, WT.med_volstrom, mean(rb.theta_KE, rb.theta_KA), WT.b, WT.d_i, WT.Kreise1_K, WT.AnzRohr_K1, WT.Kreise2_K, WT.AnzRohr_K2);
 						WT.Delta_p_K = WT.Sammler_dp + WT.Delta_p_K;
