@@ -64,7 +64,7 @@ public class to_kuehler_result_tw2:to_kuehler_input_tw2
 
     public Dim med_geschw;
 
-    public Dim inhalt => RH * RR * Math.PI * pow2( rohr_idia ) * LB;
+    public Dim inhalt => RH * RR * ( Math.PI / 4 ) * pow2( rohr_idia ) * LB;
 
     public double RR_feu, RR_tro;
 
