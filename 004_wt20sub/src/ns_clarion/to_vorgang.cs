@@ -312,8 +312,13 @@ namespace ns_clarion {
       if (is_loaded( cn_pos_tree_json ) || con == null || id == 0)
         return;
       var rec = (to_vorgang)prop().get_rec( con, id );
+      var d = as_dict();
+      d.Remove( cn_pos_tree_json );
+      var was_dirty = dirty;
       _pos_tree_json = rec._pos_tree_json;
       copy_from( rec );
+      extract_dict( d );
+      dirty = was_dirty;
     }
 
     public object Clone() {
