@@ -577,7 +577,7 @@ namespace ns_wt20
       WT.s_l = geo.raster_t;
       WT.s_q = geo.raster_h;
 
-      WT.delta_R = auto_lam_staerke(geo, lam.glattrohr ? geo.LB : lam_abst);
+      WT.delta_R = auto_lam_staerke(geo, (lam?.glattrohr ?? false) ? geo.LB : lam_abst);
       WT.t_R = lam_abst;
       WT.lambda_R = geo.lam_mat.heat_cond;
       WT.n_q = (1E-5 + (geo.HB / geo.raster_h).dim2r()).floor_i();
