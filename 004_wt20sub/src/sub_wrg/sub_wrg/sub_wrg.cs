@@ -168,6 +168,13 @@ namespace ns_wt20
             sort_fetch();
             foreach (var el in l_element_sorted)
             {
+                ii = 0;
+                foreach (var el0 in l_element)
+                {
+                    if (el0 == el) break;
+                    if (el0.needs_xmed) ii++;
+                    if (el0.needs_xluft) ii += 3;
+                }
                 var saved_xmed = el.src_xmed;
                 el.src_xmed = est;
                 var saved_xluft = el.src_xluft;
@@ -296,12 +303,12 @@ namespace ns_wt20
         {
             if (check_connections() == false) return;
             if (current_betrp == null) return;
-            calc_estimates();
-            implant_estimates();
-            init_results();
             // read estimated values, calculate and fetch data
             try
             {
+                calc_estimates();
+                implant_estimates();
+                init_results();
                 var thread = new to_thread_calc_wrg();
                 thread.use_nachrechnung_fl = mnue_chk_nachrechnung_fl.IsChecked;
                 thread.use_nachrechnung_fl_rf0 = mnue_chk_nachrechnung_fl_rf0.IsChecked;
