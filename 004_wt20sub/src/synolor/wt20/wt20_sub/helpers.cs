@@ -197,8 +197,10 @@ namespace ns_wt20
                }
                break;
           case Key.V:
-               ins_from_clip (element_clip);
-               e.Handled = true;
+               if (head.editmode == tq_wrg_mode.design)
+               { ins_from_clip (element_clip);
+                 e.Handled = true;
+               }
                break;
           case Key.Insert:
                if (Keyboard.Modifiers == ModifierKeys.Shift)
