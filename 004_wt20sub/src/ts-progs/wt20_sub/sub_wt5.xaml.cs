@@ -597,7 +597,8 @@ namespace ns_wt20
 		void chk_nachrechnung_Click(object sender, RoutedEventArgs e)
 			{
 			var nachr = chk_nachrechnung.IsChecked.Value;
-			betrp.nachrechnung = nachr;
+			if (betrp != null)
+				betrp.nachrechnung = nachr;
 			ts_wpf_tools.set_readonly(edt_waermekapaz_verh, nachr);
 			ts_wpf_tools.set_readonly(edt_luft_temp_aus, nachr);
 			set_readonly(btn_calc_geo, nachr);
