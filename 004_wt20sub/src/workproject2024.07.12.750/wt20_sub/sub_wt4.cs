@@ -671,7 +671,7 @@ namespace ns_wt20
             Dim sammler_tot_length = (data.Kreise <= 1 ? (0.0 * mm) : (seiten * (sam_length + data.HB * (1.0 - 1.0 / data.Kreise))));
             to_material sam_mat = data.sam_mat;
             Dim sam_density = sam_mat?.density ?? 0 * kg / m3;
-            Dim sammler_mat_querschnitt = Dim_tools.pow2(data.sam_obj?.diameter ?? 0.0 * mm) - Dim_tools.pow2(data.sam_obj?.diameter_inner ?? 0.0 * mm);
+            Dim sammler_mat_querschnitt = Math.PI / 4 * (Dim_tools.pow2(data.sam_obj?.diameter ?? 0.0 * mm) - Dim_tools.pow2(data.sam_obj?.diameter_inner ?? 0.0 * mm));
             //
             Dim sammler_weight = sammler_tot_length * sammler_mat_querschnitt * sam_density;
             Dim price_per_sam_kg = data.sam_obj?.price_per_kg ?? 0.0 * currency / kg;
@@ -689,7 +689,7 @@ namespace ns_wt20
             Dim l_mat_dichte = lam_mat?.density ?? 0.0 * kg / m3;
             Dim mehr_lamellen = lamellen_anzahl * stegDicke * l_mat_dichte;
             Dim lamellen_weight_brutto = luft_durchgangs * rasterb * mehr_lamellen;
-            Dim lamellen_weight = (luft_durchgangs * rasterb - data.lamelle_obj?.stanz_area ?? 0.0 * mm2) * mehr_lamellen;
+            Dim lamellen_weight = (luft_durchgangs * rasterb - (data.lamelle_obj?.stanz_area ?? 0.0 * mm2)) * mehr_lamellen;
 
             Dim lamprice_kg = lam_mat?.lam_price_kg ?? 0.0 * currency / kg;
             double lam_verschnitt = lam_mat?.lam_verschnitt ?? 0.0;
