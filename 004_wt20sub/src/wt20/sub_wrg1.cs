@@ -45,7 +45,7 @@ namespace ns_wt20
             to_medium med = null, double konz = 0)
         {
             Dim Tauf = ts_tools.proportional_add(T1, T2, (Dim)(1 - prop), (Dim)prop);
-            if (med != null && ts_tools.abs(prop) > 1E-6 && ts_tools.abs(1 - prop) > 1E-6)
+            if (med != null && ts_tools.abs(prop) > 1E-6 && ts_tools.abs(1 - prop) > 1E-6 && !(T1 >= T2 && T1 <= T2))
             {
                 for (int i = 0; i < 5; i++)
                 {
