@@ -392,6 +392,7 @@ namespace ns_wt20
          catch ( Exception z )
             {
             ts_ui_tools.exception_box( z , "Neueintrag fehlgeschlagen" );
+            return;
             }
 
 
