@@ -119,7 +119,7 @@ namespace ns_wt20
                 i0 = i1;
                 if (i1 < text.Length && text[i1] == '$')
                 {
-                    i0 = i1;
+                    i0 = i1 + 1;
                     i1++;
                 }
             }
