@@ -106,7 +106,7 @@ namespace ns_wt20
 				var vars = d_vars[a_id[0]];
 				if (!vars.d_var.ContainsKey(a_id[1]))
 				{
-					System.Diagnostics.Debugger.Break();
+					if (System.Diagnostics.Debugger.IsAttached) System.Diagnostics.Debugger.Break();
 					continue;
 				}
 
