@@ -136,10 +136,10 @@ namespace ns_wt20
                 }
 
                 // Erwärmung
-                Dim dt_temp = out_leistung / d_med_masstrom;
+                Dim dt_temp = d_med_masstrom.is_zero() ? out_leistung : out_leistung / d_med_masstrom;
 
                 Dim med_temp2 = xmed.med_temp;
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < 4 && !d_med_masstrom.is_zero(); i++)
                 {
                     Dim w_cp = ms.med.f_wkap_fl(ts_tools.mean(xmed.med_temp, med_temp2), ms.konz);
                     Dim d_temp = dt_temp / w_cp;
@@ -289,8 +289,8 @@ namespace ns_wt20
                 s_calc_value_def = s.edt_calc_value_def.Text;
                 s.edt_calc_value_def = null;
 
-                value_dim = edt_value_dim.Text;
-                edt_value_dim = null;
+                value_dim = s.edt_value_dim.Text;
+                s.edt_value_dim = null;
             }
 
             public override void add_vars(to_expand_dict d)
@@ -773,11 +773,11 @@ namespace ns_wt20
 
                 wt_element = (s.cmb_wt.SelectedItem as ComboBoxItem)?.Tag as to_element_wt;
 
-                def_Fremdenergie = tog_fix_Fremdenergie.SelectedIndex != 0;
-                def_Frostschutzregelung = tog_fix_Frostschutzregelung.SelectedIndex != 0;
+                def_Fremdenergie = s.tog_fix_Fremdenergie.SelectedIndex != 0;
+                def_Frostschutzregelung = s.tog_fix_Frostschutzregelung.SelectedIndex != 0;
 
-                fix_Fremdenergie    = chk_fix_Fremdenergie.IsChecked.GetValueOrDefault();
-                fix_Frostschutzregelung = chk_fix_Frostschutzregelung.IsChecked.GetValueOrDefault();
+                fix_Fremdenergie    = s.chk_fix_Fremdenergie.IsChecked.GetValueOrDefault();
+                fix_Frostschutzregelung = s.chk_fix_Frostschutzregelung.IsChecked.GetValueOrDefault();
 
                 s.cmb_wt = null;
             }
