@@ -55,7 +55,7 @@ namespace ns_wt20
 		//	f_finished()
 		protected void signal_finished(ts_tools.to_thread_ _thread) {
 			ts_tools.call_async(this,()=> {
-				if (ModalResult!=ModalResult.NotSet) ModalResult=ModalResult.OK;
+				if (ModalResult==ModalResult.None) ModalResult=ModalResult.OK;
 				Close();
 			});
 		}
