@@ -47,7 +47,7 @@ namespace ns_wt20 {
                                 geo.LB = geo.LG - (geo.rah_l + geo.rah_r + (geo.sam_obj?.diameter ?? 0 * Dim.mm) + geo.abst_abdeck + geo.abst_sam);
                                 break;
                             case 2:
-                                geo.LB = geo.LG - (geo.rah_l + geo.rah_r + geo.sam_obj.diameter + (geo.abst_2sam_l + (geo.sam_obj?.diameter ?? 0 * Dim.mm)) * 1.0 + geo.abst_abdeck + geo.abst_sam);
+                                geo.LB = geo.LG - (geo.rah_l + geo.rah_r + (geo.sam_obj?.diameter ?? 0 * Dim.mm) + (geo.abst_2sam_l + (geo.sam_obj?.diameter ?? 0 * Dim.mm)) * 1.0 + geo.abst_abdeck + geo.abst_sam);
                                 break;
                             default:
                                 throw new Exception(nameof(geo.ansch_anordnung_as_int));
