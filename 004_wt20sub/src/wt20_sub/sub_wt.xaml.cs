@@ -207,8 +207,8 @@ namespace ns_wt20
 			else if (rey <= 10000)
 			{
 				double fak= (rey-2300)/7700, nu0= Math.Pow(2/(1+22*pra), 1.0/6)*Math.Sqrt(2300*pra*dinnen_div_breite_berippt),
-					nu1= 1.615*root3(2300*pra*dinnen_div_breite_berippt), nu4= 49.371+pow3(nu1-7)+pow3(nu0),
-					nu5= 38.5*pra/(1+12.7*Math.Sqrt(0.00385)*(Math.Pow(pra, 2.0/3)-1))*(1+Math.Pow(1+dinnen_div_breite_berippt, 2.0/3));
+					nu1= 1.615*root3(2300*pra*dinnen_div_breite_berippt), nu4= 49.371+pow3(nu1-0.7)+pow3(nu0),
+					nu5= 38.5*pra/(1+12.7*Math.Sqrt(0.00385)*(Math.Pow(pra, 2.0/3)-1))*(1+Math.Pow(dinnen_div_breite_berippt, 2.0/3));
 				return (1-fak)*root3(nu4)+fak*nu5;
 			}
 			else
@@ -409,7 +409,7 @@ namespace ns_wt20
 					    temp_smsm_aus= (temp_smsm_aus_hyp+temp_smsm_aus)/2;
 					    Dim temppm= (temp_sm_ein_tau+temp_smsm_aus)/2, 
 						    x_2pm= f_absfeuchte(temppm, data.luft_druck_bez, 1), enthalp_tmpm= spez_wkap_sm_mittel+x_2pm*dampf_wkap;
-					    Dim l2pm= 3.7*x_2pm*(wasser_luft_molmasse+x_2pm)*1799.7/Math.Pow(238.7+as_celsius(temppm), 2)*(wasser_enthalp_verdampf+dampf_wkap*temppm)/Dim.K;
+					    Dim l2pm= 3.7*x_2pm*(wasser_luft_molmasse+x_2pm)*1799.7/Math.Pow(238.7+as_celsius(temppm), 2)*(wasser_enthalp_verdampf+dampf_wkap*(temppm-Dim_tools.celsius_0))/Dim.K;
 					    Dim wl_gswkap_snd= enthalp_tmpm+l2pm;
 					    Dim aa32= root2(2*wl_aussen_ber/(wleitf_rip*data.lam_staerke)*wl_gswkap_snd/spez_wkap_feucht);
 					    Dim atandiva2dkd_iter= tanh_div_x(dim2r(aa32*rad_halb_umstroem)), stim_rip_iter= dim2r((flaeche_rohr_aussen+atandiva2dkd_iter*flaeche_rip_aussen)/flaeche_aussen);
