@@ -760,6 +760,7 @@ namespace ns_wt20
                 }
 
                 WT.m_dot_K_ges = 0 * (kg / s);
+                counter = 0;
                 WT.Q_dot_ges = 0 * kW;
 
                 do
