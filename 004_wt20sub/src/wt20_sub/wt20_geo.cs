@@ -299,7 +299,7 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
             geo_default.sum_price = 0.0 * currency;
             geo_default.prices = null;
             copy_from(geo_default);
-            rohr_obj = l_kernrohr.FirstOrDefault(r => r.key == rohr_id) ?? default_custom_rohr;
+            rohr_obj = l_kernrohr.FirstOrDefault(r => r.key == geo_default.rohr_id) ?? default_custom_rohr;
             lamelle_obj = to_lamelle.lamelle_default ?? default_custom_lamelle;
         }
 
@@ -337,7 +337,7 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
     public Dim calc_blech_kasten(Dim blech_breite, Dim blech_dicke, Dim rahmen_höhe, Dim abkantung, Dim blech_tiefe)
     {
         var flaeche = blech_breite * calc_blech_xtiefe(blech_tiefe, rahmen_höhe, abkantung, blech_dicke);
-        var ecke = rahmen_höhe * rahmen_höhe;
+        var ecke = rahmen_höhe * rahmen_höhe * blech_dicke;
         return flaeche - ecke * 4.0;
     }
 
@@ -393,6 +393,39 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
         inhalt = src.inhalt;
         sum_gew = src.sum_gew;
         sum_price = src.sum_price;
+
+        i_einbau = src.i_einbau;
+        rohr_obj = src.rohr_obj;
+        lamelle_obj = src.lamelle_obj;
+        lam_mat = src.lam_mat;
+        rah_mat = src.rah_mat;
+        coating_obj = src.coating_obj;
+
+        LG = src.LG;
+        LB = src.LB;
+        HB = src.HB;
+        rah_o = src.rah_o;
+        rah_u = src.rah_u;
+        rah_l = src.rah_l;
+        rah_r = src.rah_r;
+        rah_ou = src.rah_ou;
+        rah_staerke = src.rah_staerke;
+        is_rah_doppelt_l = src.is_rah_doppelt_l;
+        is_rah_doppelt_r = src.is_rah_doppelt_r;
+        is_rah_doppelt_o = src.is_rah_doppelt_o;
+        is_rah_doppelt_u = src.is_rah_doppelt_u;
+        rah_doppelt_l = src.rah_doppelt_l;
+        rah_doppelt_r = src.rah_doppelt_r;
+        rah_doppelt_o = src.rah_doppelt_o;
+        rah_doppelt_u = src.rah_doppelt_u;
+        med_typ = src.med_typ;
+        abdeckblech_count = src.abdeckblech_count;
+        mittenvst_fix = src.mittenvst_fix;
+        mittenvst_count = src.mittenvst_count;
+
+        _fit_obj = src._fit_obj;
+        _sam_obj = src._sam_obj;
+        fitting_sub_key = src.fitting_sub_key;
     }
     public to_geo_wt5 Clone()
     {
@@ -979,7 +1012,7 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
             grid.grd.AddRow(8);
             grid.cur_row += 1;
         }
-        else { Debugger.Break(); }
+        else if (Debugger.IsAttached) { Debugger.Break(); }
     }
 
     /// <summary>
