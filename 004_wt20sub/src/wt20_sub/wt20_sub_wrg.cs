@@ -45,6 +45,7 @@ namespace ns_wt20
                         }
                     }
                 }
+                ed = get_vars();
                 foreach (var v1 in ed.d_var) {
                     to_expand_var expand_var = v1.Value;
                     if (expand_var.level == level) {
