@@ -28,6 +28,7 @@ namespace ns_wt20
 		private void gesamt_changed(ref to_mass1 mass, Dim ges_new)
 		{
 			Dim delta = ( ges_new -mass.gesamt );
+			mass.gesamt = ges_new;
 			if ( chk_rahmen_variabel.IsChecked ?? false )
 			{
 				mass.r1 += delta * 0.5;
@@ -203,6 +204,9 @@ namespace ns_wt20
 			data.länge.berippt = edt_LB.ValueDim;
 			data.länge.r1 = edt_rah_l.ValueDim;
 			data.länge.r2 = edt_rah_r.ValueDim;
+
+			data.höhe.gesamt = last_data.höhe.gesamt;
+			data.länge.gesamt = last_data.länge.gesamt;
 
 			data.rah_ou = chk_rah_ou.IsChecked ?? false;
 			data.rahmen_variabel = chk_rahmen_variabel.IsChecked ?? false;
