@@ -23,6 +23,8 @@ namespace ns_wt20
   {
     public partial class to_element_bypass_pwt : to_element_split_
     {
+      internal Dim res_bypass_masstrom = 0 * Dim.kg / Dim.hour;
+
       public override void action(to_thread_calc_wrg thread)
       {
         betrp.nachrechnung = true;
@@ -92,13 +94,14 @@ namespace ns_wt20
           else grad_max = delta_grad;
 
         }
-        while (!(Dim_tools.abs(m_med_mix - theta_K_mix_Soll) < 0.05 * Dim.K));
+        while (!(Dim_tools.abs(m_med_mix - theta_K_mix_Soll) < 0.05 * Dim.K) && ts_tools.mean(grad_max, grad_min) != delta_grad);
 
         KVS_Q_dot_PWT            = BypassZU * to_tw_dim1.Wärmekapazität_K(b.med, b.Konz, b.theta_KE) * (th_KE1 - th_KE2);
         res_mix.med_temp     = mix_media(xmed_extra.med_temp, th_KE1, delta_grad, b.med, b.Konz);
         res_pwt.med_temp     = th_KE1;
 
         res_med_masstrom = b.m_dot_K;
+        res_bypass_masstrom = BypassZU * delta_grad;
         out_bypass = delta_grad;
 
       }
@@ -121,7 +124,7 @@ namespace ns_wt20
       public override Dim out_med_masstrom
       {
         get {
-          var res = master.res_med_masstrom * master.out_bypass;
+          var res = master.res_bypass_masstrom;
           if (!res.is_zero()) ts_tools.nop();
           return res;
         }
@@ -312,8 +315,8 @@ namespace ns_wt20
         output_dim = s.edt_output_dim.Text; s.edt_output_dim = null;
         src_soll = s.edt_src_soll.Text; s.edt_src_soll = null;
         src_ist = s.edt_src_ist.Text; s.edt_src_ist = null;
-        s.factor_p_def = edt_factor_p_def.ValueScaled; edt_factor_p_def = null;
-        s.factor_i_def = edt_factor_i_def.ValueScaled; edt_factor_i_def = null;
+        factor_p_def = s.edt_factor_p_def.ValueScaled; s.edt_factor_p_def = null;
+        factor_i_def = s.edt_factor_i_def.ValueScaled; s.edt_factor_i_def = null;
         s_min = s.edt_s_min.Text; s.edt_s_min = null;
         s_max = s.edt_s_max.Text; s.edt_s_max = null;
         s_start = s.edt_s_start.Text; s.edt_s_start = null;
@@ -531,11 +534,12 @@ namespace ns_wt20
         }
 
         if (frm != null) {
+          var lc = new List<DataPoint>(l);
           grd.call_async(() => {
             if (series == null) {
-              series = frm.add_xy(l, name_x + " [" + s_dim_x + "]", name_y + " [" + s_dim_y + "]");
+              series = frm.add_xy(lc, name_x + " [" + s_dim_x + "]", name_y + " [" + s_dim_y + "]");
             } else {
-              to_show_info_diagram.refresh_series_xy(series, l);
+              to_show_info_diagram.refresh_series_xy(series, lc);
               frm.refresh();
             }
           });
