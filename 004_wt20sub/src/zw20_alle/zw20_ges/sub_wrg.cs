@@ -567,6 +567,7 @@ namespace ns_wt20{
     public void extract_dict( Dictionary<string, object> d, Dictionary<string, to_expand_dict> context) {
       Dictionary<string, object> d_values = new Dictionary<string, object>();
       if(d.try_get_dict( en_l_value, ref d_values)) {
+        l_value ??= new Dictionary<string, object>();
         sub_wrg.l_value_extract( l_value, d_values, context, tq_expand_level.wrg);
       }
     }
@@ -595,7 +596,7 @@ namespace ns_wt20{
     }
     //_____________________________________________
     public void implant_xfer( Dictionary<string, to_expand_dict> context) {
-      l_betrp_set_xfer = null;
+      l_betrp_set_xfer = new List<object>();
       if( !l_betrp_set.IsNullOrEmpty()) {
         var l_row = new List<object>();
         foreach( var row in l_betrp_set) {
