@@ -59,6 +59,7 @@ namespace wt20_tests
 			var dt = ts_tools.log_mean(30 * Dim.K, 10 * Dim.K);
 			Assert.Equal(20 / Math.Log(3), Dim_tools.undim(dt, "K"), 9);
 			Assert.Equal(5, ts_tools.hypot(3 * Dim.m, 4 * Dim.m).undim("m"), 12);
+			Assert.Equal(5, ts_tools.hypot(new[] { 3 * Dim.m, 4 * Dim.m }).undim("m"), 12);
 			Assert.Equal(0, ts_tools.log_mean(-1 * Dim.K, 2 * Dim.K).undim("K"));
 		}
 	}
