@@ -34,6 +34,11 @@ namespace wt20_tests
 			Assert.Equal(new[] { "id", "text", "value", "date" }, original.getHeader());
 			Assert.Equal("Rohr; Cu \"12\" mm", original.getRowValue("text", original.getRows()[0]));
 			Assert.Equal("2026-03-01", original.getRowByColumn("id", "1")[3]);
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			try {
+				System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+				Assert.Equal(1001.5, original.convertTo(0d, " 1,001.5"));
+			} finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
 
 			var same = new to_csv_diff();
 			Assert.True(same.compareCsv(read_back(table("Lamelle")), original));
