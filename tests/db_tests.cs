@@ -98,6 +98,9 @@ namespace wt20_tests
 				string text = string.Concat(Enumerable.Range(0, 2 * to_db_prop.fragment_size / 20 + 100).Select(i => $"Zeile {i,6}: Wärme €\n"));
 				p.write_long(con, ref_id, "long", text);
 				Assert.Equal(3, count(con, "`ref_id` = " + ref_id));
+				int n = 0;
+				Assert.True(p.step_rec<to_fragments_>(con, r => ++n > 0, "`ref_id` = " + ref_id));
+				Assert.Equal(1, n);
 				Assert.Equal(text, p.read_long(con, (uint)ref_id, "long"));
 
 				p.write_long(con, ref_id, "long", "kurz");
