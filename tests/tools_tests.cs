@@ -37,6 +37,19 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void dependents_of_every_changed_source_are_recalculated()
+		{
+			var l_done = new List<string>();
+			var dep = new to_calc_dep();
+			dep.Add("b:a", () => l_done.Add("b"));
+			dep.Add("c:b", () => l_done.Add("c"));
+			dep.Add("e:d", () => l_done.Add("e"));
+			dep.calc("a,d");
+			l_done.Sort();
+			Assert.Equal(new List<string> { "b", "c", "e" }, l_done);
+		}
+
+		[Fact]
 		public void range_sets_are_read_intersected_and_queried()
 		{
 			var set = new to_range_set_s32();
