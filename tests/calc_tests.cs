@@ -18,6 +18,7 @@ namespace wt20_tests
 			Assert.Equal(1, to_calc.s2rx("kg/s").undim("kg/s"), 12);
 			Assert.Equal(3600, to_calc.s2rx("W/(m2*K)*m2*K*h;").undim("J"), 9);
 			Assert.Equal(-10000.25, ts_tools.s2r("-9999.25 - 1"));
+			Assert.Equal(18, to_calc.s2expr<Func<Dim, Dim>>(1, "x := x * 2\nx * 3")(3 * Dim.mm).undim("mm"), 12);
 		}
 
 		[Fact]
