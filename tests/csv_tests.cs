@@ -49,6 +49,14 @@ namespace wt20_tests
 			var error = Assert.Single(diff.getErrors());
 			Assert.Contains("Col 1 (text)", error);
 			Assert.Contains("expected 'Lamelle' got 'Lamelle; Al'", error);
+
+			var empty = new to_csv_writer_buf(';', '"');
+			empty.addColumn("id", true); empty.addColumn("text"); empty.newRow();
+			Assert.Equal("\"text\"" + Environment.NewLine, empty.ToString());
+			Assert.True(new to_csv_diff().compareCsv(read_back(empty), read_back(empty)));
+			var fi = new FileInfo(Path.GetTempFileName());
+			Assert.ThrowsAny<ArgumentException>(() => empty.writeToFile(fi, "no-such-charset"));
+			fi.Delete();
 		}
 	}
 }
