@@ -448,7 +448,7 @@ namespace ns_wt20
 
                 leistung_tro = luft_massestrom * (luft_enth_ein - luft_enth_aus);
 
-                delta_theta_tro = ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein);
+                delta_theta_tro = Gegenstrom ? ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein) : ts_tools.log_mean(luft_temp_ein - med_temp_ein, luft_temp_aus - theta_SmA);
 
                 xx = Dim_tools.root2(2.0 * alpha_L / (WT.lam_wleitf * WT.lam_staerke));
                 double phi_arg = Dim_tools.dim2r(xx * H_Räq);
@@ -492,7 +492,7 @@ namespace ns_wt20
 
                 luft_temp_aus = Dim_tools.celsius(Dim_tools.dim2r((luft_enth_aus - luft_absfeu_aus * dampf_enth_0C) / (luft_absfeu_aus * dampf_wkapp + luft_wkapp) / K));
 
-                delta_theta_tro = ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein);
+                delta_theta_tro = Gegenstrom ? ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein) : ts_tools.log_mean(luft_temp_ein - med_temp_ein, luft_temp_aus - theta_SmA);
 
                 alpha_L = Wärmeübergangskoeffizient_Luft(WT, luft_druck, luft_massestrom, luft_temp_ein, luft_absfeu_ein, luft_temp_aus, luft_absfeu_aus);
                 alpha_K = Wärmeübergangskoeffizient_Kühlmittel(WT, med_typ, med, med_konz, med_massestrom, med_temp_ein, theta_SmA);
