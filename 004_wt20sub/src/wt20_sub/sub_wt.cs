@@ -643,7 +643,7 @@ public partial class sub_wt4 : UserControl, ti_transfer_data<to_kuehler_input_tw
 		var data=new to_kuehler_input_tw2();
 		get_data(ref data);
 
-		int n_95=ts_tools.round_i(data.Kreise);
+		int n_95=output.Kreise_K;
 		int n_L=output.n_l;
 		int n_nommel=n_L*(data.RH-data.RH_frei);
 		int maxmel=ts_tools.idiv(n_nommel, n_95);
