@@ -525,8 +525,8 @@ namespace ns_wt20
 
         public void show_Auslegung(to_auslegung_output output, WT_Geometrie WT)
         {
-            show_base(output, WT);
             edt_Kreise.ValueDim = WT.Kreise;
+            show_base(output, WT);
             edt_RR.ValueDim = (Dim)output.RR;
             edt_med_volstrom.ValueDim = output.med_volstrom;
             var ll = new List<List<object>>();
