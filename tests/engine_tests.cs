@@ -182,6 +182,12 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void double_engine_air_viscosity_agrees_with_the_air_functions()
+		{
+			near(to_tw_dim.dyn_Viskosität_L(Dim_tools.celsius(100)), to_tw_double.dyn_Viskosität_L(100) * Pa * s, 0.02);
+		}
+
+		[Fact]
 		public void fl_design_keeps_its_filter_limits()
 		{
 			var WT = geometrie(1, 10);
