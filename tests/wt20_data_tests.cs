@@ -101,6 +101,13 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void cooler_result_volume_is_the_water_content_of_its_tubes()
+		{
+			var r = new to_kuehler_result_tw2 { LB = 1 * Dim.m, HB = 0.6 * Dim.m, raster_h = 30 * Dim.mm, RR = 2, rohr_obj = new to_kernrohr { adia_h_org = 12 * Dim.mm, wandst_org = 0.35 * Dim.mm } };
+			Assert.Equal(40 * Math.PI / 4 * Math.Pow(11.3e-3, 2), Dim_tools.dim2r(r.inhalt / Dim.m3), 9);
+		}
+
+		[Fact]
 		public void cooler_input_of_sub_wt_keeps_medium_and_materials_through_its_file()
 		{
 			db_tests.use_database();
