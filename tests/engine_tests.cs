@@ -213,6 +213,22 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void fl_design_reports_the_medium_flow_it_adjusted_to()
+		{
+			var WT = geometrie(1, 10);
+			WT.sam_obj = new to_dbt_collector { diameter = 42.4 * mm, thickness = 2 * mm };
+			WT.sam_fix = true;
+			WT.waermekapaz_verh = 1.3;
+			var RB = luft(0, 0.5, 80, 0 * kg / s);
+			RB.theta_LA = Dim_tools.celsius(30);
+			RB.theta_KA = Dim_tools.celsius(60);
+			var filter = new to_auslegung_fl.Filterdaten { reserve_min = 0.05, reserve_max = 0.5, Mediumdruck_Erhitz = 20 * kPa, max_Rohrreihen = 6 };
+			to_auslegung_fl.Auslegen_Click(WT, RB, filter, 5, d => null, null, out var l_res);
+			Assert.NotEmpty(l_res);
+			Assert.All(l_res, r => near(r.WT.m_dot_K / to_tw_dim1.Dichte_K(wasser, 0, ts_tools.mean(RB.theta_KE, RB.theta_KA)), r.WT.med_volstrom, 1e-9));
+		}
+
+		[Fact]
 		public void fl_design_offers_no_design_with_an_odd_tube_count()
 		{
 			var WT = geometrie(1, 10);
