@@ -19,5 +19,13 @@ namespace wt20_tests
 			Assert.Equal("Lamellen Al, 0,12 mm, Preis in $\nMax Mustermann, {@magenta $Rabatt}", s);
 			Assert.Equal(new[] { "Rabatt" }, tv.l_not_found);
 		}
+
+		[Fact]
+		public void closing_dollar_of_a_variable_is_not_printed()
+		{
+			var tv = new to_stringvars();
+			tv.set("ra_d", "1,5");
+			Assert.Equal("Rahmen 1,5mm", tv.expand("Rahmen $ra_d$mm"));
+		}
 	}
 }
