@@ -83,6 +83,30 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void lazy_loading_the_tree_keeps_an_edited_field()
+		{
+			using (var con = db_tests.open())
+			{
+				var v = new to_vorgang { name = "T17-" + Guid.NewGuid().ToString("N").Substring(0, 6), pos_tree = new List<tle_pos_tree> { new tle_pos_tree { pos = new pos_group { name = "G" } } } };
+				v.insert(con);
+				try
+				{
+					to_vorgang r = null;
+					new to_db_reader<to_vorgang>(con, to_vorgang.static_prop) { filter = "self.`id` = " + v.id }.read(null, 1, false, o => { r = (to_vorgang)o; return true; });
+					r.kundenprojekt = "geändert";
+					r.load_lazy();
+					Assert.Equal("geändert", r.kundenprojekt);
+					Assert.True(r.dirty);
+					Assert.Equal("G", r.pos_tree[0].pos.name);
+				}
+				finally
+				{
+					v.delete(con);
+				}
+			}
+		}
+
+		[Fact]
 		public void tree_with_an_unknown_position_type_is_refused()
 		{
 			var json = "[{\"type\":\"no_such_type\",\"data\":{\"name\":\"x\"},\"kids\":[]}]";
