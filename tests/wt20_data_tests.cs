@@ -135,6 +135,12 @@ namespace wt20_tests
 			Assert.Contains(ts_wt_main.l_fitting_kind, k => k.key == geo.ansch_typ);
 			// the header list of sub_wt5 (update_cmb_sam_dia) holds the headers with a fitting of the connection type
 			Assert.Contains(ts_wt_main.l_fitting, f => f.kind_key == geo.ansch_typ && (f.diameter_insert - sam.diameter).abs() < 1 * Dim.mm);
+			// a copy (Clone) keeps the size and materials of its source
+			geo.LB = 1234 * Dim.mm;
+			geo.lam_mat = ts_wt_main.mat_Cu;
+			var copy = geo.Clone();
+			Assert.Equal(1234 * Dim.mm, copy.LB);
+			Assert.Same(ts_wt_main.mat_Cu, copy.lam_mat);
 		}
 	}
 }
