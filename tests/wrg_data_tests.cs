@@ -44,6 +44,12 @@ namespace wt20_tests
 			var point_back = (Dictionary<string, object>)Assert.Single((List<object>)set["l_wrg_betrp"]);
 			Assert.Equal(-12.0, ((Dictionary<string, object>)point_back["l_value"])["ZTLE.temp"]);
 			Assert.Equal(6L, ((Dictionary<string, object>)((Dictionary<string, object>)back.d_element_data["WTA"])["geo"])["RR"]);
+
+			// a position without operating-point sets (sub_wrg.get_data, then print or reopen)
+			var none = new to_wrg_data();
+			none.implant_xfer(null);
+			none.extract_xfer(null);
+			Assert.Empty(none.l_betrp_set);
 		}
 	}
 }
