@@ -1166,7 +1166,7 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
         calc_logger.calc("// TODO: Eingabefeld für Anschlußlänge!", "", true, -1);
         calc_logger.calc("sam_netto_länge := HB * (1 - 1.0 / Kreise)", "", true, -1);
         calc_logger.calc("sam_länge := ansch_länge + sam_netto_länge", "", true, -1);
-        calc_logger.calc("sam_querschnitt := pow2(sam_diameter) - pow2(sam_diameter_inner)", "", true, -1);
+        calc_logger.calc("sam_querschnitt := pi / 4 * (pow2(sam_diameter) - pow2(sam_diameter_inner))", "", true, -1);
 
         calc_logger.calc("sam_gew := sam_länge * sam_querschnitt * sam_dichte", "", true, -1);
         calc_logger.calc("sam_gesamt_gew := sam_anz * sam_gew", "", true, -1);
@@ -1232,7 +1232,7 @@ public partial class to_geo_wt5 : ti_copy_from, ti_ini_dict // to_geo_calc_
         "// TODO: Eingabefeld für Anschlußlänge!",
         "sam_netto_länge := HB * (1 - 1.0 / Kreise)",
         "sam_länge := ansch_länge + sam_netto_länge",
-        "sam_querschnitt := pow2(sam_diameter) - pow2(sam_diameter_inner)",
+        "sam_querschnitt := pi / 4 * (pow2(sam_diameter) - pow2(sam_diameter_inner))",
         "sam_gew := sam_länge * sam_querschnitt * sam_dichte",
         "sam_gesamt_gew := sam_anz * sam_gew",
         "sam_gesamt_price := sam_anz * (sam_gew * sam_price_per_kg + sam_länge * sam_price_per_m)",
