@@ -796,6 +796,7 @@ namespace ns_wt20
                 }
 
                 Vertausch_RB = (RB.theta_KE < RB.theta_LE) ;
+                Zähler = 0;
 
                 do {
                     Q_dot1 = WT.Q_dot_ges;
