@@ -34,6 +34,11 @@ namespace wt20_tests
 			Assert.Equal(new[] { "id", "text", "value", "date" }, original.getHeader());
 			Assert.Equal("Rohr; Cu \"12\" mm", original.getRowValue("text", original.getRows()[0]));
 			Assert.Equal("2026-03-01", original.getRowByColumn("id", "1")[3]);
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			try {
+				System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+				Assert.Equal(1001.5, original.convertTo(0d, " 1,001.5"));
+			} finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
 
 			var same = new to_csv_diff();
 			Assert.True(same.compareCsv(read_back(table("Lamelle")), original));
@@ -44,6 +49,14 @@ namespace wt20_tests
 			var error = Assert.Single(diff.getErrors());
 			Assert.Contains("Col 1 (text)", error);
 			Assert.Contains("expected 'Lamelle' got 'Lamelle; Al'", error);
+
+			var empty = new to_csv_writer_buf(';', '"');
+			empty.addColumn("id", true); empty.addColumn("text"); empty.newRow();
+			Assert.Equal("\"text\"" + Environment.NewLine, empty.ToString());
+			Assert.True(new to_csv_diff().compareCsv(read_back(empty), read_back(empty)));
+			var fi = new FileInfo(Path.GetTempFileName());
+			Assert.ThrowsAny<ArgumentException>(() => empty.writeToFile(fi, "no-such-charset"));
+			fi.Delete();
 		}
 	}
 }

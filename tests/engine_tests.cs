@@ -182,6 +182,12 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void double_engine_air_viscosity_agrees_with_the_air_functions()
+		{
+			near(to_tw_dim.dyn_Viskosität_L(Dim_tools.celsius(100)), to_tw_double.dyn_Viskosität_L(100) * Pa * s, 0.02);
+		}
+
+		[Fact]
 		public void fl_design_keeps_its_filter_limits()
 		{
 			var WT = geometrie(1, 10);
@@ -204,6 +210,22 @@ namespace wt20_tests
 				Assert.True(r.WT.Delta_p_K <= 1.3 * filter.Mediumdruck_Erhitz);
 				Assert.Equal(r.WT.Flächenreserve, Dim_tools.dim2r(r.extra.reservefläche), 9);
 			}
+		}
+
+		[Fact]
+		public void fl_design_reports_the_medium_flow_it_adjusted_to()
+		{
+			var WT = geometrie(1, 10);
+			WT.sam_obj = new to_dbt_collector { diameter = 42.4 * mm, thickness = 2 * mm };
+			WT.sam_fix = true;
+			WT.waermekapaz_verh = 1.3;
+			var RB = luft(0, 0.5, 80, 0 * kg / s);
+			RB.theta_LA = Dim_tools.celsius(30);
+			RB.theta_KA = Dim_tools.celsius(60);
+			var filter = new to_auslegung_fl.Filterdaten { reserve_min = 0.05, reserve_max = 0.5, Mediumdruck_Erhitz = 20 * kPa, max_Rohrreihen = 6 };
+			to_auslegung_fl.Auslegen_Click(WT, RB, filter, 5, d => null, null, out var l_res);
+			Assert.NotEmpty(l_res);
+			Assert.All(l_res, r => near(r.WT.m_dot_K / to_tw_dim1.Dichte_K(wasser, 0, ts_tools.mean(RB.theta_KE, RB.theta_KA)), r.WT.med_volstrom, 1e-9));
 		}
 
 		[Fact]

@@ -101,6 +101,13 @@ namespace wt20_tests
 		}
 
 		[Fact]
+		public void cooler_result_volume_is_the_water_content_of_its_tubes()
+		{
+			var r = new to_kuehler_result_tw2 { LB = 1 * Dim.m, HB = 0.6 * Dim.m, raster_h = 30 * Dim.mm, RR = 2, rohr_obj = new to_kernrohr { adia_h_org = 12 * Dim.mm, wandst_org = 0.35 * Dim.mm } };
+			Assert.Equal(40 * Math.PI / 4 * Math.Pow(11.3e-3, 2), Dim_tools.dim2r(r.inhalt / Dim.m3), 9);
+		}
+
+		[Fact]
 		public void cooler_input_of_sub_wt_keeps_medium_and_materials_through_its_file()
 		{
 			db_tests.use_database();
@@ -128,6 +135,12 @@ namespace wt20_tests
 			Assert.Contains(ts_wt_main.l_fitting_kind, k => k.key == geo.ansch_typ);
 			// the header list of sub_wt5 (update_cmb_sam_dia) holds the headers with a fitting of the connection type
 			Assert.Contains(ts_wt_main.l_fitting, f => f.kind_key == geo.ansch_typ && (f.diameter_insert - sam.diameter).abs() < 1 * Dim.mm);
+			// a copy (Clone) keeps the size and materials of its source
+			geo.LB = 1234 * Dim.mm;
+			geo.lam_mat = ts_wt_main.mat_Cu;
+			var copy = geo.Clone();
+			Assert.Equal(1234 * Dim.mm, copy.LB);
+			Assert.Same(ts_wt_main.mat_Cu, copy.lam_mat);
 		}
 	}
 }

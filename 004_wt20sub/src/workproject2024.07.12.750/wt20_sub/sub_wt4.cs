@@ -448,7 +448,7 @@ namespace ns_wt20
 
                 leistung_tro = luft_massestrom * (luft_enth_ein - luft_enth_aus);
 
-                delta_theta_tro = ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein);
+                delta_theta_tro = Gegenstrom ? ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein) : ts_tools.log_mean(luft_temp_ein - med_temp_ein, luft_temp_aus - theta_SmA);
 
                 xx = Dim_tools.root2(2.0 * alpha_L / (WT.lam_wleitf * WT.lam_staerke));
                 double phi_arg = Dim_tools.dim2r(xx * H_Räq);
@@ -492,7 +492,7 @@ namespace ns_wt20
 
                 luft_temp_aus = Dim_tools.celsius(Dim_tools.dim2r((luft_enth_aus - luft_absfeu_aus * dampf_enth_0C) / (luft_absfeu_aus * dampf_wkapp + luft_wkapp) / K));
 
-                delta_theta_tro = ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein);
+                delta_theta_tro = Gegenstrom ? ts_tools.log_mean(luft_temp_ein - theta_SmA, luft_temp_aus - med_temp_ein) : ts_tools.log_mean(luft_temp_ein - med_temp_ein, luft_temp_aus - theta_SmA);
 
                 alpha_L = Wärmeübergangskoeffizient_Luft(WT, luft_druck, luft_massestrom, luft_temp_ein, luft_absfeu_ein, luft_temp_aus, luft_absfeu_aus);
                 alpha_K = Wärmeübergangskoeffizient_Kühlmittel(WT, med_typ, med, med_konz, med_massestrom, med_temp_ein, theta_SmA);
@@ -671,7 +671,7 @@ namespace ns_wt20
             Dim sammler_tot_length = (data.Kreise <= 1 ? (0.0 * mm) : (seiten * (sam_length + data.HB * (1.0 - 1.0 / data.Kreise))));
             to_material sam_mat = data.sam_mat;
             Dim sam_density = sam_mat?.density ?? 0 * kg / m3;
-            Dim sammler_mat_querschnitt = Dim_tools.pow2(data.sam_obj?.diameter ?? 0.0 * mm) - Dim_tools.pow2(data.sam_obj?.diameter_inner ?? 0.0 * mm);
+            Dim sammler_mat_querschnitt = Math.PI / 4 * (Dim_tools.pow2(data.sam_obj?.diameter ?? 0.0 * mm) - Dim_tools.pow2(data.sam_obj?.diameter_inner ?? 0.0 * mm));
             //
             Dim sammler_weight = sammler_tot_length * sammler_mat_querschnitt * sam_density;
             Dim price_per_sam_kg = data.sam_obj?.price_per_kg ?? 0.0 * currency / kg;
@@ -689,7 +689,7 @@ namespace ns_wt20
             Dim l_mat_dichte = lam_mat?.density ?? 0.0 * kg / m3;
             Dim mehr_lamellen = lamellen_anzahl * stegDicke * l_mat_dichte;
             Dim lamellen_weight_brutto = luft_durchgangs * rasterb * mehr_lamellen;
-            Dim lamellen_weight = (luft_durchgangs * rasterb - data.lamelle_obj?.stanz_area ?? 0.0 * mm2) * mehr_lamellen;
+            Dim lamellen_weight = (luft_durchgangs * rasterb - (data.lamelle_obj?.stanz_area ?? 0.0 * mm2)) * mehr_lamellen;
 
             Dim lamprice_kg = lam_mat?.lam_price_kg ?? 0.0 * currency / kg;
             double lam_verschnitt = lam_mat?.lam_verschnitt ?? 0.0;
