@@ -870,7 +870,7 @@ namespace ns_wpf_ex
             was_checked = IsChecked;
         }
 
-        #region interface ti_RadioButonEx
+        #region interface ti_RadioButtonEx
 
         bool ti_RadioButtonEx.IsFocused => IsFocused;
 
