@@ -88,7 +88,7 @@ public partial class frm_connection : WindowEx, ti_transfer_data<to_connection_i
         //
         to_connection_info data = new();
         this.get_data(ref data);
-        data.con = "SERVER=203.0.113.21;DB=hwtdb;UID=sqluser;PWD=<password>;sqlservermode=True;";
+        data.con = to_connection_info.standard_con;
         this.set_data(data);
     }
 }
@@ -99,7 +99,10 @@ public partial class frm_connection : WindowEx, ti_transfer_data<to_connection_i
 public class to_connection_info : ti_ini_dict {
     const string en_con = "con";
 
-    public string con = "SERVER=203.0.113.21;DB=hwtdb;UID=sqluser;PWD=<password>;sqlservermode=True;";
+    /// <summary> the standard connection: the one named "standard" in the program's config file (App.config) </summary>
+    public static string standard_con => System.Configuration.ConfigurationManager.ConnectionStrings["standard"]?.ConnectionString ?? "";
+
+    public string con = standard_con;
 
     public Dictionary<string, object> as_dict() {
         var result = new Dictionary<string, object>();
